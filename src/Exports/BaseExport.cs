@@ -1,0 +1,9 @@
+using VaultProcessor.BLL;
+using LINQtoCSV;
+
+namespace VaultProcessor.Exports
+{
+    class BaseExport
+    {
+    }
+}
