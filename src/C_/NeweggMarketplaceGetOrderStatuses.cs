@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace VaultProcessor.WebServices.NeweggMarketplaceGetOrderStatuses.GetOrderStatusResponse
+namespace Calvino.IntegrationLibrary.NeweggMarketplace.GetOrderStatusResponse
 {
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.17929")]
@@ -173,7 +173,7 @@ namespace VaultProcessor.WebServices.NeweggMarketplaceGetOrderStatuses
 				}
 				else
 				{
-					if (TaskStatus == BLL.FeedTaskStatus.None)
+					if (TaskStatus == BLL.FeedTaskStatus.Unkown)
 					{
 						TaskStatus = BLL.FeedTaskStatus.Completed;
 					}

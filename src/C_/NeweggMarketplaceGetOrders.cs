@@ -1,4 +1,4 @@
-namespace VaultProcessor.WebServices.NeweggMarketplaceGetOrders
+namespace Calvino.IntegrationLibrary.NeweggMarketplace.GetOrderInfo
 {
     using System.Xml.Serialization;
     /// <remarks/>

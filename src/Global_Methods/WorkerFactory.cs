@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using VaultProcessor.BLL;
 using VaultProcessor.WebServices.AmazonMarketplaceGetOrders;
 using VaultProcessor.WebServices.AmazonMarketplaceGetProductCategories;
+using VaultProcessor.WebServices.AmazonMarketplaceGetProductBindings;
 using VaultProcessor.WebServices.NeweggMarketplaceGetOrders;
 using VaultProcessor.WebServices.NeweggMarketplaceGetOrderStatuses;
 using VaultProcessor.WebServices.NeweggMarketplaceSendTracking;
@@ -22,6 +23,8 @@ namespace VaultProcessor.BLL
             _mapping.Add("AmazonGetOrdersRenroTix", typeof(AmazonMarketplaceGetOrders));
             //AMAZON MARKETPLACE GET PRODUCT CATEGORIES (AMAZON PRODUCT CATEGORIES IMPORT) 
             _mapping.Add("AmazonGetProductCategoriesRenroTix", typeof(AmazonMarketplaceGetProductCategories));          
+            // AMAZON MARKETPLACE GET PRODUCT BINDINGS (AMAZON PRODUCT BINDINGS IMPORT)
+            _mapping.Add("AmazonGetProductBindingRenroTix", typeof(AmazonMarketplaceGetProductBindings));
             // NEWEGG GET ORDERS SERVICE (NEWEGG IMPORTER)
             _mapping.Add("NeweggGetOrdersServiceRenroTix", typeof(NeweggMarketplaceGetOrders));            
             // NEWEGG GET ORDER STATUSES (NEWEGG ORDER STATUSES)

@@ -671,6 +671,7 @@ namespace VaultProcessor
             this.Name = "frmMain";
             this.Text = "Vault Processor";
             this.Load += new System.EventHandler(this.frmMain_Load);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmMain_FormClosing);
             this.tabEntities.ResumeLayout(false);
             this.tabWebService.ResumeLayout(false);
             this.tabControl2.ResumeLayout(false);

@@ -7,8 +7,6 @@ using System.Threading.Tasks;
 using Calvino.EnterpriseLibrary;
 using VaultDataLayer.Models;
 using VaultDbModel;
-using VaultProcessor.Constants;
-using VaultProcessor.Exceptions;
 using VaultProcessor.Feeds.BLL;
 using VaultProcessor.Feeds.FileDefinitions;
 using System.Net.Mail;
@@ -17,9 +15,6 @@ using System.Text.RegularExpressions;
 using System.Text;
 using System.IO;
 using VaultProcessor.BLL;
-using VaultProcessor.DataLayer;
-using VaultProcessor.BLL.Rakuten;
-using VaultProcessor.Exceptions.FilePreProcessor;
 
 namespace VaultProcessor.Feeds.BLL
 {

@@ -9,7 +9,6 @@ using MarketplaceWebServiceProducts.Model;
 
 using Calvino.EnterpriseLibrary;
 using Calvino.IntegrationLibrary.AmazonMarketplace;
-using Calvino.IntegrationLibrary.AmazonMarketplace.Products;
 
 using VaultDataLayer.Models;
 using VaultDbModel;
@@ -84,7 +83,7 @@ namespace VaultProcessor.WebServices.AmazonMarketplaceGetProductBindings
                 }
                 else
                 {
-                    if (TaskStatus == FeedTaskStatus.Running)
+                    if (TaskStatus == FeedTaskStatus.Unkown)
                     {
                         if (errorOccured)
                         {

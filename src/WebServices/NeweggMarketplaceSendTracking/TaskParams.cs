@@ -16,4 +16,9 @@ namespace VaultProcessor.BLL
         FailedNoNewFile = 4,
         Cancelled = 5,
     }
+
+    public static class exStatusTypes
+    {
+        public const int Message = 0;
+    }
 }

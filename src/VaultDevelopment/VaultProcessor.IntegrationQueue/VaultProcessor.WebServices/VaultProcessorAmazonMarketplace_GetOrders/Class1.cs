@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using VaultProcessor.BLL;
-using VaultProcessor.BLL.Interfaces;
-using System.Data.Entity;
 using LINQtoCSV;
 using MarketplaceWebServiceOrders;
 using MarketplaceWebServiceOrders.Model;
@@ -96,7 +94,7 @@ namespace VaultProcessor.WebServices.AmazonMarketplaceGetOrders
                 }
                 else
                 {
-                    if (TaskStatus == FeedTaskStatus.Idle)
+                    if (TaskStatus == FeedTaskStatus.Unkown)
                     {
                         TaskStatus = FeedTaskStatus.Completed;
                     }

@@ -7,6 +7,10 @@ using VaultProcessor.BLL;
 using Calvino.EnterpriseLibrary;
 using Calvino.IntegrationLibrary;
 using Calvino.IntegrationLibrary.NeweggMarketplace;
+using GetOrderInfoRequest = Calvino.IntegrationLibrary.NeweggMarketplace.GetOrderInfo;
+using GetOrderInfoResponse = Calvino.IntegrationLibrary.NeweggMarketplace.GetOrderInfo;
+using OrderConfirmRequest = Calvino.IntegrationLibrary.NeweggMarketplace.OrderConfirmRequest;
+using OrderConfirmResponse = Calvino.IntegrationLibrary.NeweggMarketplace.OrderConfirmResponse;
 using VaultDataLayer.Models;
 using VaultDataLayer.Repositories;
 using VaultDbModel;
@@ -87,7 +91,7 @@ namespace VaultProcessor.WebServices.NeweggMarketplaceGetOrders
                 }
                 else
                 {
-                    if (TaskStatus == FeedTaskStatus.Running)
+                    if (TaskStatus == FeedTaskStatus.Unkown)
                         TaskStatus = FeedTaskStatus.Completed;
 
                     TaskLastRunFileDate = toDate;
@@ -109,7 +113,7 @@ namespace VaultProcessor.WebServices.NeweggMarketplaceGetOrders
                 ReportStatus(0, "Fetching new Newegg Orders");
 
                 GetOrderInfoRequest.NeweggAPIRequest request = new GetOrderInfoRequest.NeweggAPIRequest();
-                request.OperationType = GetOrderInfoRequest.NeweggAPIRequestOperationType.GetOrderInfo;
+                request.OperationType = GetOrderInfoRequest.NeweggAPIRequestOperationType.GetOrderInfoRequest;
                 request.RequestBody = new GetOrderInfoRequest.NeweggAPIRequestRequestBody();
                 request.RequestBody.RequestCriteria = new GetOrderInfoRequest.NeweggAPIRequestRequestBodyRequestCriteria();
 
@@ -194,7 +198,7 @@ namespace VaultProcessor.WebServices.NeweggMarketplaceGetOrders
                             {
                                 ReportStatus(0, orderProcessedCount.ToString() + " Newegg Order already exists in our system. Newegg Order Id: " + order.OrderNumber);
 
-                                if (order.OrderDownloaded == GetOrderInfoResponse.NeweggAPIResponseResponseBodyOrderInfoOrderDownloaded.DownladedOrder)
+                                if (order.OrderDownloaded == GetOrderInfoResponse.NeweggAPIResponseResponseBodyOrderInfoOrderDownloaded.@true)
                                     ordersToConfirm.Add(order.OrderNumber);
 
                                 continue;

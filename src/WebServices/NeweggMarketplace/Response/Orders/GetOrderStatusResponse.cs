@@ -1,6 +1,6 @@
 using System;
 
-namespace VaultProcessor.WebServices.NeweggMarketplaceGetOrderStatuses.GetOrderStatusResponse
+namespace Calvino.IntegrationLibrary.NeweggMarketplace.GetOrderStatusResponse
 {
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.17929")]

@@ -1,4 +1,4 @@
-namespace VaultProcessor.WebServices.NeweggMarketplaceGetOrders
+namespace Calvino.IntegrationLibrary.NeweggMarketplace.GetOrderInfo
 {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.17929")]
     [System.SerializableAttribute()]

@@ -3,8 +3,6 @@ using System;
 using MarketplaceWebServiceOrders;
 using MarketplaceWebServiceOrders.Model;
 
-using Calvino.IntegrationLibrary.AmazonMarketplace.Orders;
-
 using VaultProcessor.BLL;
 
 namespace VaultProcessor.WebServices.AmazonMarketplaceGetOrders
