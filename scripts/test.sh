@@ -1,7 +1,12 @@
 #!/bin/bash
-# Sets up the machine (scripts/setup.sh), builds VaultProcessor and runs its tests.
+# Sets up the machine (scripts/setup.sh), then builds VaultProcessor and runs its tests (run as root).
+# The tests start their own marketplace stand-in; the window's tests run under Xvfb on :99 when there is no display.
 set -euo pipefail
 cd "$(dirname "$0")/.."
 bash scripts/setup.sh
-export MONO_IOMAP=all
-dotnet build src/VaultProcessor.csproj
+pkill -f marketplace_server.py || true
+if [ -z "${DISPLAY:-}" ]; then
+    Xvfb :99 -screen 0 1024x768x24 &
+    export DISPLAY=:99
+fi
+MONO_IOMAP=all dotnet test tests/VaultProcessor.Tests
