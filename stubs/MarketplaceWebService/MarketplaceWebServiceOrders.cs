@@ -8,37 +8,23 @@ using MarketplaceWebServiceOrders.Model;
 
 namespace MarketplaceWebServiceOrders
 {
-    public class MarketplaceWebServiceOrdersConfig
+    public class MarketplaceWebServiceOrdersConfig : MwsConfig
     {
-        public string ServiceURL { get; set; }
     }
 
-    public class MarketplaceWebServiceOrdersException : Exception
+    public class MarketplaceWebServiceOrdersException : MwsException
     {
-        public MarketplaceWebServiceOrdersException(string message, string errorCode, string requestId) : base(message)
+        public MarketplaceWebServiceOrdersException(string message, string errorCode, string requestId) : base(message, errorCode, requestId)
         {
-            ErrorCode = errorCode;
-            RequestId = requestId;
         }
-
-        public string ErrorCode { get; private set; }
-        public string RequestId { get; private set; }
     }
 
-    public class MarketplaceWebServiceOrdersClient
+    public class MarketplaceWebServiceOrdersClient : MwsClient
     {
-        private readonly string userAgent;
-        private readonly string accessKeyId;
-        private readonly string secretAccessKey;
-        private readonly string serviceUrl;
-
         public MarketplaceWebServiceOrdersClient(string applicationName, string applicationVersion, string accessKeyId, string secretAccessKey,
                                                  MarketplaceWebServiceOrdersConfig config)
+            : base(applicationName, applicationVersion, accessKeyId, secretAccessKey, config)
         {
-            userAgent = applicationName + "/" + applicationVersion;
-            this.accessKeyId = accessKeyId;
-            this.secretAccessKey = secretAccessKey;
-            serviceUrl = config.ServiceURL;
         }
 
         public ListOrdersResponse ListOrders(ListOrdersRequest request) { return Invoke<ListOrdersResponse>(request); }
@@ -47,10 +33,9 @@ namespace MarketplaceWebServiceOrders
         public ListOrderItemsResponse ListOrderItems(ListOrderItemsRequest request) { return Invoke<ListOrderItemsResponse>(request); }
         public ListOrderItemsByNextTokenResponse ListOrderItemsByNextToken(ListOrderItemsByNextTokenRequest request) { return Invoke<ListOrderItemsByNextTokenResponse>(request); }
 
-        private T Invoke<T>(object request)
+        protected override Exception Error(string code, string message, string requestId, string timestamp)
         {
-            return MwsConnection.Invoke<T>(serviceUrl, userAgent, accessKeyId, secretAccessKey, request,
-                                           (code, message, requestId, timestamp) => new MarketplaceWebServiceOrdersException(message, code, requestId));
+            return new MarketplaceWebServiceOrdersException(message, code, requestId);
         }
     }
 }

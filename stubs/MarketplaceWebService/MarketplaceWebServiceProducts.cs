@@ -9,46 +9,31 @@ using MarketplaceWebServiceProducts.Model;
 
 namespace MarketplaceWebServiceProducts
 {
-    public class MarketplaceWebServiceProductsConfig
+    public class MarketplaceWebServiceProductsConfig : MwsConfig
     {
-        public string ServiceURL { get; set; }
     }
 
-    public class MarketplaceWebServiceProductsException : Exception
+    public class MarketplaceWebServiceProductsException : MwsException
     {
-        public MarketplaceWebServiceProductsException(string message, string errorCode, string requestId) : base(message)
+        public MarketplaceWebServiceProductsException(string message, string errorCode, string requestId) : base(message, errorCode, requestId)
         {
-            ErrorCode = errorCode;
-            RequestId = requestId;
         }
-
-        public string ErrorCode { get; private set; }
-        public string RequestId { get; private set; }
     }
 
-    public class MarketplaceWebServiceProductsClient
+    public class MarketplaceWebServiceProductsClient : MwsClient
     {
-        private readonly string userAgent;
-        private readonly string accessKeyId;
-        private readonly string secretAccessKey;
-        private readonly string serviceUrl;
-
         public MarketplaceWebServiceProductsClient(string applicationName, string applicationVersion, string accessKeyId, string secretAccessKey,
                                                    MarketplaceWebServiceProductsConfig config)
+            : base(applicationName, applicationVersion, accessKeyId, secretAccessKey, config)
         {
-            userAgent = applicationName + "/" + applicationVersion;
-            this.accessKeyId = accessKeyId;
-            this.secretAccessKey = secretAccessKey;
-            serviceUrl = config.ServiceURL;
         }
 
         public GetMatchingProductForIdResponse GetMatchingProductForId(GetMatchingProductForIdRequest request) { return Invoke<GetMatchingProductForIdResponse>(request); }
         public GetProductCategoriesForASINResponse GetProductCategoriesForASIN(GetProductCategoriesForASINRequest request) { return Invoke<GetProductCategoriesForASINResponse>(request); }
 
-        private T Invoke<T>(object request)
+        protected override Exception Error(string code, string message, string requestId, string timestamp)
         {
-            return MwsConnection.Invoke<T>(serviceUrl, userAgent, accessKeyId, secretAccessKey, request,
-                                           (code, message, requestId, timestamp) => new MarketplaceWebServiceProductsException(message, code, requestId));
+            return new MarketplaceWebServiceProductsException(message, code, requestId);
         }
     }
 }

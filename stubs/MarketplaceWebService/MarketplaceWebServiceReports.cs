@@ -8,9 +8,8 @@ using MarketplaceWebService.Model;
 
 namespace MarketplaceWebService
 {
-    public class MarketplaceWebServiceConfig
+    public class MarketplaceWebServiceConfig : MwsConfig
     {
-        public string ServiceURL { get; set; }
     }
 
     public class ResponseHeaderMetadata
@@ -18,49 +17,37 @@ namespace MarketplaceWebService
         public string Timestamp { get; set; }
     }
 
-    public class MarketplaceWebServiceException : Exception
+    public class MarketplaceWebServiceException : MwsException
     {
-        public MarketplaceWebServiceException(string message, string errorCode, string requestId, string timestamp) : base(message)
+        public MarketplaceWebServiceException(string message, string errorCode, string requestId, string timestamp) : base(message, errorCode, requestId)
         {
-            ErrorCode = errorCode;
-            RequestId = requestId;
             ResponseHeaderMetadata = new ResponseHeaderMetadata { Timestamp = timestamp };
         }
 
-        public string ErrorCode { get; private set; }
-        public string RequestId { get; private set; }
         public ResponseHeaderMetadata ResponseHeaderMetadata { get; private set; }
     }
 
-    public class MarketplaceWebServiceClient
+    public class MarketplaceWebServiceClient : MwsClient
     {
-        private readonly string userAgent;
-        private readonly string accessKeyId;
-        private readonly string secretAccessKey;
-        private readonly string serviceUrl;
-
         public MarketplaceWebServiceClient(string applicationName, string applicationVersion, string accessKeyId, string secretAccessKey,
                                            MarketplaceWebServiceConfig config)
+            : base(applicationName, applicationVersion, accessKeyId, secretAccessKey, config)
         {
-            userAgent = applicationName + "/" + applicationVersion;
-            this.accessKeyId = accessKeyId;
-            this.secretAccessKey = secretAccessKey;
-            serviceUrl = config.ServiceURL;
         }
 
-        public RequestReportResponse RequestReport(RequestReportRequest request) { return MwsConnection.Invoke<RequestReportResponse>(serviceUrl, userAgent, accessKeyId, secretAccessKey, request, MakeError); }
-        public GetReportListResponse GetReportList(GetReportListRequest request) { return MwsConnection.Invoke<GetReportListResponse>(serviceUrl, userAgent, accessKeyId, secretAccessKey, request, MakeError); }
+        public RequestReportResponse RequestReport(RequestReportRequest request) { return Invoke<RequestReportResponse>(request); }
+        public GetReportListResponse GetReportList(GetReportListRequest request) { return Invoke<GetReportListResponse>(request); }
 
         /// <summary>Writes the report into request.Report, from its start.</summary>
         public GetReportResponse GetReport(GetReportRequest request)
         {
-            byte[] report = Encoding.UTF8.GetBytes(MwsConnection.Post(serviceUrl, userAgent, accessKeyId, secretAccessKey, request, MakeError));
+            byte[] report = Encoding.UTF8.GetBytes(Post(request));
             request.Report.Write(report, 0, report.Length);
             request.Report.Position = 0;
             return new GetReportResponse();
         }
 
-        private static Exception MakeError(string code, string message, string requestId, string timestamp)
+        protected override Exception Error(string code, string message, string requestId, string timestamp)
         {
             return new MarketplaceWebServiceException(message, code, requestId, timestamp);
         }

@@ -86,5 +86,17 @@ namespace VaultProcessor.Tests
 
             Assert.Equal(new[] { "700000001:2:102.43", "700000002:1:29.00" }, SavedOrders());
         }
+
+        [Fact]
+        public void GetOrdersWithAWrongFtpPasswordMailsTheError()
+        {
+            PutOrderFile(FtpFolder + "RakutenOrders.txt");
+            Sql("UPDATE \"TaskParameters\" SET \"ParamValue\" = 'wrong' WHERE \"ParamName\" = 'FtpPassword'");
+            Worker("RakutenGetOrdersRenroTix").Process();
+
+            Assert.Contains("An error occured while trying to get files from FTP Server", Mails());
+            Assert.Empty(SavedOrders());
+            Assert.Single(Directory.GetFiles(FtpFolder));
+        }
     }
 }

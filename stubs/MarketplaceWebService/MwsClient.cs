@@ -1,5 +1,5 @@
 // Stand-in for Amazon's MWS client libraries (MarketplaceWebServiceOrders, MarketplaceWebServiceProducts,
-// MarketplaceWebService), which no registry serves: the HTTP call the three clients share. Written from
+// MarketplaceWebService), which no registry serves: what the three clients share, and their HTTP call. Written from
 // this project's callers.
 using System;
 using System.Collections;
@@ -14,25 +14,55 @@ using System.Xml.Serialization;
 
 namespace MarketplaceWebService
 {
-    internal static class MwsConnection
+    public class MwsConfig
     {
-        /// <summary>
-        /// Posts the request's fields (Action = its type name less "Request"; lists as Name.Id.1, Name.Id.2, ...),
-        /// with the access key and an HMAC-SHA256 signature made with the secret key, to the service URL,
-        /// and reads the answer into T. An error answer throws the exception that makeError makes of its
-        /// code, message, request id and time.
-        /// </summary>
-        public static T Invoke<T>(string serviceUrl, string userAgent, string accessKeyId, string secretKey, object request,
-                                  Func<string, string, string, string, Exception> makeError)
+        public string ServiceURL { get; set; }
+    }
+
+    public class MwsException : Exception
+    {
+        public MwsException(string message, string errorCode, string requestId) : base(message)
         {
-            using (var reader = new StringReader(Post(serviceUrl, userAgent, accessKeyId, secretKey, request, makeError)))
+            ErrorCode = errorCode;
+            RequestId = requestId;
+        }
+
+        public string ErrorCode { get; private set; }
+        public string RequestId { get; private set; }
+    }
+
+    public abstract class MwsClient
+    {
+        private readonly string userAgent;
+        private readonly string accessKeyId;
+        private readonly string secretAccessKey;
+        private readonly string serviceUrl;
+
+        protected MwsClient(string applicationName, string applicationVersion, string accessKeyId, string secretAccessKey, MwsConfig config)
+        {
+            userAgent = applicationName + "/" + applicationVersion;
+            this.accessKeyId = accessKeyId;
+            this.secretAccessKey = secretAccessKey;
+            serviceUrl = config.ServiceURL;
+        }
+
+        /// <summary>The library's exception for an error answer: its code, message, request id and time.</summary>
+        protected abstract Exception Error(string code, string message, string requestId, string timestamp);
+
+        protected T Invoke<T>(object request)
+        {
+            using (var reader = new StringReader(Post(request)))
             {
                 return (T)new XmlSerializer(typeof(T)).Deserialize(reader);
             }
         }
 
-        public static string Post(string serviceUrl, string userAgent, string accessKeyId, string secretKey, object request,
-                                  Func<string, string, string, string, Exception> makeError)
+        /// <summary>
+        /// Posts the request's fields (Action = its type name less "Request"; lists as Name.Id.1, Name.Id.2, ...),
+        /// with the access key and an HMAC-SHA256 signature made with the secret key, to the service URL, and returns
+        /// the answer. An error answer throws the library's exception.
+        /// </summary>
+        protected string Post(object request)
         {
             var fields = new SortedDictionary<string, string>(StringComparer.Ordinal);
             string action = request.GetType().Name;
@@ -60,7 +90,7 @@ namespace MarketplaceWebService
                 }
             }
             string query = string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value)));
-            string signature = Convert.ToBase64String(new HMACSHA256(Encoding.UTF8.GetBytes(secretKey)).ComputeHash(Encoding.UTF8.GetBytes(query)));
+            string signature = Convert.ToBase64String(new HMACSHA256(Encoding.UTF8.GetBytes(secretAccessKey)).ComputeHash(Encoding.UTF8.GetBytes(query)));
             byte[] body = Encoding.UTF8.GetBytes(query + "&Signature=" + Uri.EscapeDataString(signature));
 
             var web = (HttpWebRequest)WebRequest.Create(serviceUrl);
@@ -85,8 +115,8 @@ namespace MarketplaceWebService
                 {
                     XElement answer = XElement.Parse(reader.ReadToEnd());
                     XElement error = answer.Element("Error");
-                    throw makeError((string)error.Element("Code"), (string)error.Element("Message"),
-                                    (string)answer.Element("RequestID"), ex.Response.Headers["x-mws-timestamp"]);
+                    throw Error((string)error.Element("Code"), (string)error.Element("Message"),
+                                (string)answer.Element("RequestID"), ex.Response.Headers["x-mws-timestamp"]);
                 }
             }
         }
