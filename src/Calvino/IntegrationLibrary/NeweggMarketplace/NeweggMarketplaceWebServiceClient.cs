@@ -53,7 +53,7 @@ namespace Calvino.IntegrationLibrary.NeweggMarketplace
         {
             var url = new UriBuilder(serviceUrl);
             url.Path = url.Path.TrimEnd('/') + "/" + Uri.EscapeDataString(orderNumber);
-            return url.Uri.ToString();
+            return url.Uri.AbsoluteUri;
         }
 
         private T Send<T>(string url, object body)
