@@ -21,8 +21,8 @@ PGPASSWORD=vault psql -q -h 127.0.0.1 -U vault -d vault -v ON_ERROR_STOP=1 -f sr
 
 id rakuten >/dev/null 2>&1 || { useradd -m -s /bin/sh rakuten; echo rakuten:rakuten | chpasswd; }
 install -d -o rakuten -g rakuten /home/rakuten/orders
-pgrep -x vsftpd >/dev/null || { vsftpd scripts/vsftpd.conf & }
-pgrep -f "aiosmtpd .*2525" >/dev/null || { /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:2525 -c aiosmtpd.handlers.Mailbox /tmp/vaultprocessor-mail & }
+pgrep -x vsftpd >/dev/null || { vsftpd scripts/vsftpd.conf </dev/null >/dev/null 2>&1 & }
+pgrep -f "aiosmtpd .*2525" >/dev/null || { /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:2525 -c aiosmtpd.handlers.Mailbox /tmp/vaultprocessor-mail </dev/null >/dev/null 2>&1 & }
 for port in 2121 2525; do
     for i in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/$port) 2>/dev/null && break; sleep 0.2; done
 done

@@ -8,10 +8,10 @@ bash scripts/setup.sh
 PGPASSWORD=vault psql -q -h 127.0.0.1 -U vault -d vault -v ON_ERROR_STOP=1 -o /dev/null -f stubs/local-run.sql
 install -o rakuten -m 644 stubs/rakuten-orders.txt /home/rakuten/orders/RakutenOrders.txt
 pkill -f marketplace_server.py || true
-python3 stubs/marketplace_server.py 8086 stubs/marketplace-data.json > /tmp/vaultprocessor-marketplace.log 2>&1 &
+python3 stubs/marketplace_server.py 8086 stubs/marketplace-data.json </dev/null > /tmp/vaultprocessor-marketplace.log 2>&1 &
 dotnet build src/VaultProcessor.csproj -v q -nologo
 if [ -z "${DISPLAY:-}" ]; then
-    Xvfb :99 -screen 0 1024x768x24 &
+    Xvfb :99 -screen 0 1024x768x24 </dev/null >/dev/null 2>&1 &
     export DISPLAY=:99
 fi
 MONO_IOMAP=all exec mono src/bin/Debug/net48/VaultProcessor.exe

@@ -6,7 +6,7 @@ cd "$(dirname "$0")/.."
 bash scripts/setup.sh
 pkill -f marketplace_server.py || true
 if [ -z "${DISPLAY:-}" ]; then
-    Xvfb :99 -screen 0 1024x768x24 &
+    Xvfb :99 -screen 0 1024x768x24 </dev/null >/dev/null 2>&1 &
     export DISPLAY=:99
 fi
 MONO_IOMAP=all dotnet test tests/VaultProcessor.Tests
