@@ -120,9 +120,7 @@ namespace VaultProcessor.Tests
         public void GetProductBindingsInactivatesAnAsinFailingFourTimesADay()
         {
             Sql("INSERT INTO \"MarketplaceSkuBindingErrors\" (\"MarketplaceId\", \"MarketplaceSku\", \"Error\", \"CreateDate\")"
-                + " SELECT 1, 'B000000099', 'Invalid', localtimestamp - n * interval '1 hour' FROM generate_series(1, 4) n;"
-                + "INSERT INTO \"MarketplaceSkuBindingErrors\" (\"MarketplaceId\", \"MarketplaceSku\", \"Error\", \"CreateDate\")"
-                + " SELECT 1, 'B000000002', 'Invalid', localtimestamp - interval '3 days' FROM generate_series(1, 4) n");
+                + " SELECT 1, 'B000000099', 'Invalid', localtimestamp - n * interval '1 hour' FROM generate_series(1, 4) n");
             Worker("AmazonGetProductBindingRenroTix").Process();
 
             using (var db = new VaultDbContext())

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using VaultDbModel;
 using VaultProcessor.BLL;
@@ -15,12 +14,12 @@ namespace VaultProcessor.Tests
 
         private T Get<T>(string field)
         {
-            return (T)typeof(frmMain).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+            return Field<T>(form, field);
         }
 
         private void Click(string handler)
         {
-            typeof(frmMain).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+            Call(form, handler, null, EventArgs.Empty);
         }
 
         private string Log
@@ -106,7 +105,7 @@ namespace VaultProcessor.Tests
             WaitForWorkers();
 
             Assert.Equal("Cancelled", new VaultDbContext().TaskRuns.Single().Result);
-            Assert.All(Get<BaseWorkers>("_workers"), w => Assert.False(w.TimeToRunAgain()));
+            Assert.All(Get<BaseWorkers>("_workers"), w => Assert.True(w.ForceDisable));
             Assert.Equal("None", Get<Label>("lblSetToProcess").Text);
         }
 
@@ -136,7 +135,7 @@ namespace VaultProcessor.Tests
             Assert.Equal("No errors", Get<Label>("lblResponse").Text);
             Assert.Contains("Subject: Test Email - VaultGateway Server", Mails());
 
-            Get<TextBox>("txtTestEmailTo").Text = "opérations@vault.example";
+            Get<TextBox>("txtEmailServer").Text = "no-such-mailhost.invalid";
             Click("btnSendEmail_Click");
             Assert.StartsWith("Errors: ", Get<Label>("lblResponse").Text);
         }

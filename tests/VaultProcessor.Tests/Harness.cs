@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Npgsql;
 using VaultDbModel;
@@ -24,6 +26,7 @@ namespace VaultProcessor.Tests
         protected const string LocalFolder = "/tmp/vaultprocessor/rakuten/";
         private const string MailFolder = "/tmp/vaultprocessor-mail/new/";
         private readonly Process standIn;
+        private readonly List<frmMain> forms = new List<frmMain>();
 
         protected Harness()
         {
@@ -57,29 +60,26 @@ namespace VaultProcessor.Tests
         {
             standIn.Kill();
             standIn.WaitForExit();
+            forms.ForEach(form => form.Dispose());
         }
 
-        /// <summary>The worker of a task row, made and set up as frmMain.LoadApplication does it.</summary>
-        protected static BaseWorker Worker(string taskName)
+        /// <summary>The worker of a task row, as a frmMain loads it.</summary>
+        protected BaseWorker Worker(string taskName)
         {
-            using (var db = new VaultDbContext())
-            {
-                var task = db.vIntegrationTasks.Single(t => t.Name == taskName);
-                var worker = WorkerFactory.GetWorker(task.Name);
-                worker.TaskId = task.TaskId;
-                worker.TaskName = task.Name;
-                worker.TaskDescription = task.Description;
-                worker.TaskIsFtp = task.IsFtp;
-                worker.TaskFrequency = (FrequencyType)Enum.Parse(typeof(FrequencyType), task.Frequency);
-                worker.TaskMinutes = task.Minutes;
-                worker.TaskLastRunFileDate = task.LastRunFileDate;
-                foreach (var p in db.vIntegrationParameters.Where(p => p.TaskId == task.TaskId))
-                {
-                    worker.TaskParams.Add(p.ParamName, p.ParamValue);
-                }
-                worker.Initialize();
-                return worker;
-            }
+            var form = new frmMain();
+            forms.Add(form);
+            Call(form, "LoadApplication");
+            return Field<BaseWorkers>(form, "_workers").Single(w => w.TaskName == taskName);
+        }
+
+        protected static T Field<T>(frmMain form, string field)
+        {
+            return (T)typeof(frmMain).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        }
+
+        protected static void Call(frmMain form, string method, params object[] arguments)
+        {
+            typeof(frmMain).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, arguments);
         }
 
         /// <summary>The task's latest TaskRuns row.</summary>

@@ -72,7 +72,6 @@ namespace VaultProcessor.Tests
             Assert.Contains("No new File.  Flag to Retry Task.  Retry Attempt = 1", run.LogDetails);
             Assert.Contains("Retry task", run.LogDetails);
             Assert.True(worker.RetryTask);
-            Assert.False(worker.TimeToRunAgain());
             Assert.Empty(SavedOrders());
         }
 

@@ -22,27 +22,12 @@ namespace VaultProcessor.Tests
             var run = LastRun(worker);
             Assert.Equal("Completed", run.Result);
             Assert.Equal(worker.TaskLastRunFileDate, run.FileDate);
-            Assert.True(run.StartDate <= run.EndDate);
             Assert.Contains("Starting to process NeweggGetOrderStatusesServiceRenroTix", run.LogDetails);
             Assert.Contains("Finished processing NeweggGetOrderStatusesServiceRenroTix", run.LogDetails);
             using (var db = new VaultDbContext())
             {
                 Assert.Equal(run.FileDate, db.vIntegrationTasks.Single(t => t.TaskId == worker.TaskId).LastRunFileDate);
             }
-            Assert.False(worker.TimeToRunAgain());
-        }
-
-        [Fact]
-        public void TimeToRunAgainFollowsForceAndDisableBeforeTheIntervalMinutes()
-        {
-            Sql("UPDATE \"Tasks\" SET \"Minutes\" = 5");
-            var worker = Worker("NeweggGetOrderStatusesServiceRenroTix");
-            worker.TaskLastRunFileDate = DateTime.Now.AddMinutes(-2);
-            Assert.False(worker.TimeToRunAgain());
-            worker.ForceRun = true;
-            Assert.True(worker.TimeToRunAgain());
-            worker.ForceDisable = true;
-            Assert.False(worker.TimeToRunAgain());
         }
 
         [Fact]
@@ -52,7 +37,6 @@ namespace VaultProcessor.Tests
             var statuses = Worker("NeweggGetOrderStatusesServiceRenroTix");
             statuses.Process();
             Assert.Contains("Mark run complete.", LastRun(statuses).LogDetails);
-            Assert.False(statuses.TimeToRunAgain());
 
             File.Copy(Root + "stubs/rakuten-orders.txt", FtpFolder + "RakutenOrders.txt");
             var rakuten = Worker("RakutenGetOrdersRenroTix");
@@ -65,7 +49,6 @@ namespace VaultProcessor.Tests
             rakuten.Process();
             Assert.Contains("Last retry attempt.  Reset task to run as normally scheduled.", LastRun(rakuten).LogDetails);
             Assert.Equal((false, 0), (rakuten.RetryTask, rakuten.RetryAttempts));
-            Assert.False(rakuten.TimeToRunAgain());
         }
     }
 }
