@@ -1,7 +1,7 @@
 -- Task rows and input rows for a local run against the stand-ins (marketplace_server.py on 127.0.0.1:8086 with
 -- marketplace-data.json, vsftpd on 127.0.0.1:2121): one task a job, J8-J14, run every minute or so,
 -- and a task that no worker is mapped to.
-INSERT INTO "IntegrationEntities" ("EntityId", "Name", "VendorId") VALUES (1, 'RenroTix', NULL);
+INSERT INTO "IntegrationEntities" ("EntityId", "VendorId") VALUES (1, NULL);
 
 INSERT INTO "Tasks" ("TaskId", "EntityId", "Name", "Description", "IsFtp", "Frequency", "Minutes") VALUES
  (1, 1, 'AmazonGetOrdersRenroTix', 'Amazon Get Orders', false, 'Interval', 1),
@@ -33,13 +33,13 @@ INSERT INTO "TaskParameters" ("TaskId", "ParamName", "ParamValue") VALUES
  (7, 'FtpUrl', '127.0.0.1:2121'), (7, 'FtpUserId', 'rakuten'), (7, 'FtpPassword', 'rakuten'), (7, 'FtpFileName', 'RakutenOrders.txt'),
  (7, 'FtpFileFolder', '/orders/'), (7, 'LocalFilePath', '/tmp/vaultprocessor/rakuten/'), (7, 'SalesChannelId', '4');
 
-INSERT INTO "SalesChannels" ("SalesChannelId", "Name", "AutomatedOrderProcessing") VALUES
- (1, 'Amazon', true), (2, 'Amazon FBA', false), (3, 'Newegg', true), (4, 'Rakuten', true), (5, 'Newegg Business', false);
+-- Sales channels: 1 Amazon, 2 Amazon FBA, 3 Newegg, 4 Rakuten, 5 Newegg Business.
+INSERT INTO "SalesChannels" ("SalesChannelId", "AutomatedOrderProcessing") VALUES (1, true), (2, false), (3, true), (4, true), (5, false);
 
 INSERT INTO "Marketplaces" ("MarketplaceId", "Name") VALUES (1, 'Amazon');
 INSERT INTO "MarketplaceProductParentXrefs" ("MarketplaceId", "MarketplaceSku") VALUES (1, 'B000000001'), (1, 'B000000002'), (1, 'B000000099');
 
-INSERT INTO "MarketplaceCommissionCategories" ("MarketplaceCommissionCategoryId", "Name", "ReferralFee") VALUES (1, 'Computers', 8);
+INSERT INTO "MarketplaceCommissionCategories" ("MarketplaceCommissionCategoryId", "ReferralFee") VALUES (1, 8);
 INSERT INTO "MarketplaceProductClassifications" ("MfgPartNo", "SalesChannelId", "MarketplaceCommissionCategoryId") VALUES ('MFG-100', 3, 1);
 
 -- Newegg orders 100000003 and 100000004, downloaded earlier and made internal orders 1 and 2; order 1 has shipped.

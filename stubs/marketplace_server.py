@@ -3,7 +3,7 @@
 
     python3 marketplace_server.py PORT DATA.json
 
-Listens on 127.0.0.1:PORT. Answers MWS form posts (signed by MwsConnection with the seller's secret key) and Newegg XML
+Listens on 127.0.0.1:PORT. Answers MWS form posts (signed by MwsClient with the seller's secret key) and Newegg XML
 requests (Authorization and SecretKey headers) from the marketplace data in DATA.json (marketplace-data.json shows its
 form) and from what it was sent since: Newegg download confirmations and ship notices change the orders it holds.
 """
@@ -75,7 +75,7 @@ class Marketplace:
         size = self.amazon.get("PageSize", 100)
         if len(items) > size:
             token = uuid.uuid4().hex
-            self.tokens[token] = (kind, items[size:], {k: v for k, v in result.items() if k not in ("Orders", "OrderItems")})
+            self.tokens[token] = (kind, items[size:])
             result["NextToken"] = token
         return items[:size]
 
@@ -84,8 +84,8 @@ class Marketplace:
         result["Orders"] = {"Order": [public(o) for o in self.page("Orders", orders, result)]}
         return 200, element(name + "Response", {name + "Result": result})
 
-    def list_items(self, name, order_id, items):
-        result = {"AmazonOrderId": order_id}
+    def list_items(self, name, items):
+        result = {}
         result["OrderItems"] = {"OrderItem": self.page("OrderItems", items, result)}
         return 200, element(name + "Response", {name + "Result": result})
 
@@ -103,38 +103,36 @@ class Marketplace:
         order = next((o for o in self.amazon["orders"] if o["AmazonOrderId"] == fields.get("AmazonOrderId")), None)
         if order is None:
             return mws_error(400, "InvalidParameterValue", "Invalid AmazonOrderId: " + str(fields.get("AmazonOrderId")))
-        return self.list_items("ListOrderItems", order["AmazonOrderId"], order.get("Items", []))
+        return self.list_items("ListOrderItems", order.get("Items", []))
 
     def by_next_token(self, fields, kind):
-        kind_items_result = self.tokens.pop(fields.get("NextToken"), None)
-        if kind_items_result is None or kind_items_result[0] != kind:
+        kind_items = self.tokens.pop(fields.get("NextToken"), None)
+        if kind_items is None or kind_items[0] != kind:
             return None
-        return kind_items_result
+        return kind_items[1]
 
     def mws_ListOrdersByNextToken(self, fields):
         found = self.by_next_token(fields, "Orders")
         if found is None:
             return mws_error(400, "InvalidParameterValue", "Invalid NextToken")
-        return self.list_orders("ListOrdersByNextToken", found[1])
+        return self.list_orders("ListOrdersByNextToken", found)
 
     def mws_ListOrderItemsByNextToken(self, fields):
         found = self.by_next_token(fields, "OrderItems")
         if found is None:
             return mws_error(400, "InvalidParameterValue", "Invalid NextToken")
-        return self.list_items("ListOrderItemsByNextToken", found[2]["AmazonOrderId"], found[1])
+        return self.list_items("ListOrderItemsByNextToken", found)
 
     def mws_GetMatchingProductForId(self, fields):
         results = []
         for asin in [v for k, v in sorted(fields.items()) if k.startswith("IdList.Id.")]:
             product = self.amazon["products"].get(asin)
             if product is None:
-                results.append({"@Id": asin, "@IdType": fields.get("IdType"), "@status": "ClientError",
-                                "Error": {"Type": "Sender", "Code": "InvalidParameterValue",
+                results.append({"@Id": asin, "Error": {"Code": "InvalidParameterValue",
                                           "Message": "Invalid ASIN identifier " + asin + " for marketplace " + str(fields.get("MarketplaceId"))}})
             else:
                 attributes = {k: v for k, v in product.items() if k != "Categories"}
-                results.append({"@Id": asin, "@IdType": fields.get("IdType"), "@status": "Success",
-                                "Products": {"Product": {"AttributeSets": {"ItemAttributes": attributes}}}})
+                results.append({"@Id": asin, "Products": {"Product": {"AttributeSets": {"ItemAttributes": attributes}}}})
         return 200, element("GetMatchingProductForIdResponse", {"GetMatchingProductForIdResult": results})
 
     def mws_GetProductCategoriesForASIN(self, fields):
@@ -159,49 +157,44 @@ class Marketplace:
             return self.order_status(orders.get(order_number), order_number)
         request = ET.fromstring(body)
         if request.tag == "Shipment":
-            return self.ship(orders.get(order_number), order_number, request, seller_id)
+            return self.ship(orders.get(order_number), order_number, request)
         operation = request.findtext("OperationType")
         if operation == "GetOrderInfoRequest":
-            return self.order_info(list(orders.values()), request, seller_id)
-        if operation == "OrderDownloadedConfirmation":
+            return self.order_info(list(orders.values()), request)
+        if operation == "OrderConfirmationRequest":
             confirmed = [n for n in (e.text for e in request.iter("OrderNumber")) if n in orders]
             for number in confirmed:
                 orders[number]["OrderDownloaded"] = True
                 log("Newegg order " + number + " confirmed as downloaded")
-            return 200, element("NeweggAPIResponse", {"IsSuccess": True, "SellerID": seller_id, "OperationType": "OrderDownloadedConfirmationResponse",
-                                                       "ResponseBody": {"DownloadedOrderList": {"OrderNumber": confirmed}}})
+            return 200, element("NeweggAPIResponse", {"ResponseBody": {"DownloadedOrderList": {"OrderNumber": confirmed}}})
         return newegg_error(400, "Unknown request " + request.tag + " " + str(operation))
 
-    def order_info(self, orders, request, seller_id):
+    def order_info(self, orders, request):
         criteria = request.find("RequestBody/RequestCriteria")
         wanted = [e.text for e in criteria.iter("OrderNumber")]
         status = criteria.findtext("Status")
-        downloaded = criteria.findtext("OrderDownloaded")  # the ordinal of the answer's OrderDownloaded: 0 = true, 1 = false
+        downloaded = criteria.findtext("OrderDownloaded")  # Newegg: 0 (default) includes downloaded orders, 1 leaves them out
         date_from, date_to = (criteria.findtext(n) for n in ("OrderDateFrom", "OrderDateTo"))
         day = lambda text: datetime.datetime.strptime(text.split(" ")[0], "%m/%d/%Y")
         found = [o for o in orders
                  if (not wanted or o["OrderNumber"] in wanted) and (status is None or o["OrderStatus"] == int(status))
-                 and (downloaded is None or o["OrderDownloaded"] == (downloaded == "0"))
+                 and (downloaded != "1" or not o["OrderDownloaded"])
                  and (not date_from or day(o["OrderDate"]) >= day(date_from)) and (not date_to or day(o["OrderDate"]) <= day(date_to))]
         size = int(request.findtext("RequestBody/PageSize") or 100)
         index = int(request.findtext("RequestBody/PageIndex") or 1)
         page = [dict(o, OrderStatusDescription=INFO_STATUS[o["OrderStatus"]], IsAutoVoid=o.get("IsAutoVoid", False))
                 for o in found[(index - 1) * size:index * size]]
-        return 200, element("NeweggAPIResponse", {
-            "IsSuccess": True, "SellerID": seller_id, "OperationType": "GetOrderInfoResponse",
-            "ResponseBody": {"PageInfo": {"TotalCount": len(found), "TotalPageCount": (len(found) + size - 1) // size,
-                                          "PageSize": size, "PageIndex": index},
-                             "OrderInfoList": {"OrderInfo": [public(o) for o in page]}},
-            "ResponseDate": datetime.datetime.now().strftime("%m/%d/%Y %H:%M:%S")})
+        return 200, element("NeweggAPIResponse", {"ResponseBody": {"PageInfo": {"TotalCount": len(found)},
+                                                                   "OrderInfoList": {"OrderInfo": [public(o) for o in page]}}})
 
     def order_status(self, order, order_number):
         if order is None:
             return newegg_error(404, "Order " + order_number + " not found")
         return 200, element("QueryOrderStatusInfo", {
             "OrderNumber": order["OrderNumber"], "OrderStatusCode": order["OrderStatus"], "OrderStatusName": STATUS_NAME[order["OrderStatus"]],
-            "SellerID": order["SellerID"], "OrderDownloaded": order["OrderDownloaded"]})
+            "OrderDownloaded": order["OrderDownloaded"]})
 
-    def ship(self, order, order_number, shipment, seller_id):
+    def ship(self, order, order_number, shipment):
         if order is None:
             return newegg_error(404, "Order " + order_number + " not found")
         items = {i["SellerPartNumber"]: i for i in order["ItemInfoList"]["ItemInfo"]}
@@ -221,10 +214,9 @@ class Marketplace:
         log("Newegg order " + order_number + " packages " + str(order["Packages"]) + ", status " + INFO_STATUS[order["OrderStatus"]])
         failed = sum(1 for r in results if not r["ProcessResult"])
         return 200, element("UpdateOrderStatusInfo", {
-            "IsSuccess": True,
-            "Result": {"OrderNumber": order_number, "SellerID": seller_id, "OrderStatus": INFO_STATUS[order["OrderStatus"]],
+            "Result": {"OrderNumber": order_number, "OrderStatus": INFO_STATUS[order["OrderStatus"]],
                        "Shipment": {"PackageList": {"Package": results}}},
-            "PackageProcessingSummary": {"TotalPackageCount": len(results), "SuccessCount": len(results) - failed, "FailCount": failed}})
+            "PackageProcessingSummary": {"FailCount": failed}})
 
 
 def public(record):
@@ -232,7 +224,7 @@ def public(record):
 
 
 def mws_error(status, code, message):
-    return status, element("ErrorResponse", {"Error": {"Type": "Sender", "Code": code, "Message": message}, "RequestID": str(uuid.uuid4())})
+    return status, element("ErrorResponse", {"Error": {"Code": code, "Message": message}, "RequestID": str(uuid.uuid4())})
 
 
 def newegg_error(status, message):
@@ -253,7 +245,6 @@ class Handler(BaseHTTPRequestHandler):
         content = ET.tostring(xml, encoding="utf-8", xml_declaration=True)
         self.send_response(status)
         self.send_header("Content-Type", "text/xml; charset=utf-8")
-        self.send_header("x-mws-timestamp", datetime.datetime.now(datetime.timezone.utc).strftime("%Y-%m-%dT%H:%M:%SZ"))
         self.send_header("Content-Length", str(len(content)))
         self.end_headers()
         self.wfile.write(content)

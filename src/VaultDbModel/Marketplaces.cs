@@ -67,7 +67,6 @@ namespace VaultDbModel
     public class MarketplaceCommissionCategory
     {
         public int MarketplaceCommissionCategoryId { get; set; }
-        public string Name { get; set; }
         public double ReferralFee { get; set; }
     }
 

@@ -7,7 +7,6 @@ namespace VaultDbModel
     public class SalesChannel
     {
         public int SalesChannelId { get; set; }
-        public string Name { get; set; }
         public bool AutomatedOrderProcessing { get; set; }
     }
 

@@ -1,11 +1,10 @@
 -- The Vault database (PostgreSQL): tables and views that VaultDbContext maps, and the two query functions.
 
-CREATE TABLE "IntegrationEntities" ("EntityId" serial PRIMARY KEY, "Name" text NOT NULL, "VendorId" int, "Active" boolean NOT NULL DEFAULT true);
-CREATE TABLE "Tasks" ("TaskId" serial PRIMARY KEY, "EntityId" int NOT NULL REFERENCES "IntegrationEntities",
+CREATE TABLE "IntegrationEntities" ("EntityId" serial PRIMARY KEY, "VendorId" int, "Active" boolean NOT NULL DEFAULT true);
+CREATE TABLE "Tasks" ("TaskId" serial PRIMARY KEY, "EntityId" int NOT NULL,
     "Name" text NOT NULL, "Description" text NOT NULL, "Type" text NOT NULL DEFAULT 'WebService', "IsFtp" boolean NOT NULL DEFAULT false,
-    "Frequency" text NOT NULL CHECK ("Frequency" IN ('None', 'Daily', 'Interval')), "Minutes" int NOT NULL, "Active" boolean NOT NULL DEFAULT true);
-CREATE TABLE "TaskParameters" ("TaskParameterId" serial PRIMARY KEY, "TaskId" int NOT NULL REFERENCES "Tasks", "ParamName" text NOT NULL, "ParamValue" text,
-    UNIQUE ("TaskId", "ParamName"));
+    "Frequency" text NOT NULL, "Minutes" int NOT NULL, "Active" boolean NOT NULL DEFAULT true);
+CREATE TABLE "TaskParameters" ("TaskParameterId" serial PRIMARY KEY, "TaskId" int NOT NULL, "ParamName" text NOT NULL, "ParamValue" text);
 CREATE TABLE "TaskRuns" ("TaskRunId" serial PRIMARY KEY, "TaskId" int NOT NULL, "CreateDate" timestamp NOT NULL, "StartDate" timestamp NOT NULL,
     "EndDate" timestamp NOT NULL, "FileDate" timestamp, "Result" text, "LogDetails" text);
 
@@ -18,23 +17,23 @@ FROM "Tasks" t JOIN "IntegrationEntities" e ON e."EntityId" = t."EntityId";
 
 CREATE VIEW "vIntegrationParameters" AS SELECT "TaskId", "ParamName", "ParamValue" FROM "TaskParameters";
 
-CREATE TABLE "SalesChannels" ("SalesChannelId" int PRIMARY KEY, "Name" text NOT NULL, "AutomatedOrderProcessing" boolean NOT NULL DEFAULT false);
+CREATE TABLE "SalesChannels" ("SalesChannelId" int PRIMARY KEY, "AutomatedOrderProcessing" boolean NOT NULL DEFAULT false);
 
 CREATE TABLE "Orders" ("OrderId" serial PRIMARY KEY, "OrderStatus" text NOT NULL DEFAULT 'Open', "CancellationReasonId" int, "CancelDate" timestamp);
-CREATE TABLE "OrderShipments" ("OrderShipmentId" serial PRIMARY KEY, "OrderId" int NOT NULL REFERENCES "Orders", "SellerPartNo" text NOT NULL,
+CREATE TABLE "OrderShipments" ("OrderShipmentId" serial PRIMARY KEY, "OrderId" int NOT NULL, "SellerPartNo" text NOT NULL,
     "QtyShipped" int NOT NULL, "TrackingNo" text NOT NULL, "ShipDate" timestamp NOT NULL, "ShipCarrier" text, "ShipService" text);
 
 CREATE TABLE "AmazonOrders" ("AmazonOrderId" text PRIMARY KEY, "SalesChannelId" int NOT NULL, "LockedForAutomatedProcessing" boolean NOT NULL,
     "OrderStatus" text, "PurchaseDate" timestamp NOT NULL, "LastUpdateDate" timestamp NOT NULL, "FulfillmentChannel" text, "BuyerName" text,
     "BuyerEmail" text, "ShipToName" text, "ShipToAddressLine1" text, "ShipToAddressLine2" text, "ShipToCity" text, "ShipToState" text,
     "ShipToPostalCode" text, "ShipToCountryCode" text, "ShipToPhone" text, "OrderTotal" numeric, "CreateDate" timestamp NOT NULL, "ModifyDate" timestamp);
-CREATE TABLE "AmazonOrderLine" ("OrderItemId" text PRIMARY KEY, "AmazonOrderId" text NOT NULL REFERENCES "AmazonOrders", "ASIN" text,
+CREATE TABLE "AmazonOrderLine" ("OrderItemId" text PRIMARY KEY, "AmazonOrderId" text NOT NULL, "ASIN" text,
     "SellerSKU" text, "Title" text, "QuantityOrdered" int NOT NULL, "QuantityShipped" int NOT NULL, "ItemPrice" numeric, "ShippingPrice" numeric,
     "CreateDate" timestamp NOT NULL, "ModifyDate" timestamp);
 CREATE TABLE "AmazonWebServiceErrors" ("AmazonWebServiceErrorId" serial PRIMARY KEY, "ApplicationName" text, "ErrorCode" text, "Message" text,
     "RequestId" text, "DateAdded" timestamp NOT NULL);
 
-CREATE TABLE "NeweggOrders" ("NeweggOrderId" text PRIMARY KEY, "InternalOrderId" int REFERENCES "Orders", "SalesChannelId" int NOT NULL,
+CREATE TABLE "NeweggOrders" ("NeweggOrderId" text PRIMARY KEY, "InternalOrderId" int, "SalesChannelId" int NOT NULL,
     "LockedForAutomatedProcessing" boolean NOT NULL, "SellerId" text, "NeweggInvoiceNo" int, "OrderDownloaded" text, "OrderDate" timestamp NOT NULL,
     "OrderStatus" int NOT NULL, "OrderStatusDescription" text, "CustomerName" text, "CustomerPhoneNumber" text, "CustomerEmailAddress" text,
     "ShipToAddressLine1" text, "ShipToAddressLine2" text, "ShipToCity" text, "ShipToState" text, "ShipToZipCode" text, "ShipToCountry" text,
@@ -42,7 +41,7 @@ CREATE TABLE "NeweggOrders" ("NeweggOrderId" text PRIMARY KEY, "InternalOrderId"
     "ShippingAmount" numeric NOT NULL, "DiscountAmount" numeric NOT NULL, "OrderQty" int NOT NULL, "RefundAmount" numeric NOT NULL,
     "OrderTotalAmount" numeric NOT NULL, "IsAutoVoid" text, "SalesChannel" int NOT NULL, "FulfillmentOption" int NOT NULL,
     "CreateDate" timestamp NOT NULL, "ModifyDate" timestamp NOT NULL);
-CREATE TABLE "NeweggOrderLine" ("NeweggOrderLineId" serial PRIMARY KEY, "NeweggOrderId" text NOT NULL REFERENCES "NeweggOrders",
+CREATE TABLE "NeweggOrderLine" ("NeweggOrderLineId" serial PRIMARY KEY, "NeweggOrderId" text NOT NULL,
     "SellerPartNo" text, "NeweggItemNo" text, "MfgPartNo" text, "UpcCode" text, "Description" text, "OrderedQty" int NOT NULL,
     "ShippedQty" int NOT NULL, "UnitPrice" numeric NOT NULL, "ExtendUnitPrice" numeric NOT NULL, "UnitShippingCharge" numeric NOT NULL,
     "ExtendShippingCharge" numeric NOT NULL, "Status" int NOT NULL, "StatusDescription" text, "EstimatedEarnings" numeric NOT NULL,
@@ -53,29 +52,27 @@ CREATE TABLE "RakutenOrders" ("RakutenOrderId" text PRIMARY KEY, "MerchantShoppe
     "BillToFirstName" text, "BillToLastName" text, "BuyerEmail" text, "ShipToName" text, "ShipToCompanyName" text, "ShipToAddressLine1" text,
     "ShipToAddressLine2" text, "ShipToCity" text, "ShipToState" text, "ShipToZip" text, "ShippingMethodId" int, "SubTotal" numeric,
     "TaxTotal" numeric, "ShippingTotal" numeric, "OrderTotal" numeric, "CreateDate" timestamp NOT NULL, "ModifyDate" timestamp NOT NULL);
-CREATE TABLE "RakutenOrderLine" ("RakutenOrderLineId" serial PRIMARY KEY, "RakutenOrderId" text NOT NULL REFERENCES "RakutenOrders",
+CREATE TABLE "RakutenOrderLine" ("RakutenOrderLineId" serial PRIMARY KEY, "RakutenOrderId" text NOT NULL,
     "OrderItemId" int, "Sku" int, "ReferenceId" text, "ListingId" int, "Quantity" int, "QtyShipped" int, "QtyCancelled" int, "Title" text,
     "Price" numeric, "ProductRev" numeric, "ShippingCost" numeric, "ProductOwed" numeric, "ShippingOwed" numeric, "Commission" numeric,
     "ShippingFee" numeric, "PerItemFee" numeric, "TaxCost" numeric, "CreateDate" timestamp NOT NULL, "ModifyDate" timestamp NOT NULL);
 
 CREATE TABLE "Marketplaces" ("MarketplaceId" int PRIMARY KEY, "Name" text NOT NULL);
-CREATE TABLE "MarketplaceBindings" ("MarketplaceBindingId" serial PRIMARY KEY, "MarketplaceId" int NOT NULL REFERENCES "Marketplaces",
+CREATE TABLE "MarketplaceBindings" ("MarketplaceBindingId" serial PRIMARY KEY, "MarketplaceId" int NOT NULL,
     "BindingName" text, "BindingGroup" text, "BindingType" text, "CreateDate" timestamp NOT NULL, "ModifyDate" timestamp NOT NULL);
-CREATE TABLE "MarketplaceSkuBindingXrefs" ("MarketplaceSkuBindingXrefId" serial PRIMARY KEY, "MarketplaceId" int NOT NULL REFERENCES "Marketplaces",
-    "MarketplaceSku" text NOT NULL, "MarketplaceBindingId" int NOT NULL REFERENCES "MarketplaceBindings", "Active" boolean NOT NULL,
+CREATE TABLE "MarketplaceSkuBindingXrefs" ("MarketplaceSkuBindingXrefId" serial PRIMARY KEY, "MarketplaceId" int NOT NULL,
+    "MarketplaceSku" text NOT NULL, "MarketplaceBindingId" int NOT NULL, "Active" boolean NOT NULL,
     "CreateDate" timestamp NOT NULL, "ModifyDate" timestamp NOT NULL);
 CREATE TABLE "MarketplaceSkuBindingErrors" ("MarketplaceSkuBindingErrorId" serial PRIMARY KEY, "MarketplaceId" int NOT NULL,
     "MarketplaceSku" text NOT NULL, "Error" text, "CreateDate" timestamp NOT NULL);
-CREATE TABLE "MarketplaceProductParentXrefs" ("MarketplaceProductParentXrefId" serial PRIMARY KEY, "MarketplaceId" int NOT NULL REFERENCES "Marketplaces",
+CREATE TABLE "MarketplaceProductParentXrefs" ("MarketplaceProductParentXrefId" serial PRIMARY KEY, "MarketplaceId" int NOT NULL,
     "MarketplaceSku" text NOT NULL, "Active" boolean NOT NULL DEFAULT true, "ModifyDate" timestamp, "ModifyUser" int);
-CREATE TABLE "MarketplaceProductCategories" ("MarketplaceProductCategoryId" serial PRIMARY KEY, "MarketplaceId" int NOT NULL REFERENCES "Marketplaces",
+CREATE TABLE "MarketplaceProductCategories" ("MarketplaceProductCategoryId" serial PRIMARY KEY, "MarketplaceId" int NOT NULL,
     "MarketplaceSku" text NOT NULL, "CategoryId" text, "CategoryName" text, "ParentCategoryId" text, "CreateDate" timestamp NOT NULL,
-    "ModifyDate" timestamp NOT NULL, UNIQUE ("MarketplaceId", "MarketplaceSku"));
-CREATE TABLE "MarketplaceCommissionCategories" ("MarketplaceCommissionCategoryId" serial PRIMARY KEY, "Name" text NOT NULL,
-    "ReferralFee" double precision NOT NULL);
+    "ModifyDate" timestamp NOT NULL);
+CREATE TABLE "MarketplaceCommissionCategories" ("MarketplaceCommissionCategoryId" serial PRIMARY KEY, "ReferralFee" double precision NOT NULL);
 CREATE TABLE "MarketplaceProductClassifications" ("MarketplaceProductClassificationId" serial PRIMARY KEY, "MfgPartNo" text NOT NULL,
-    "SalesChannelId" int NOT NULL REFERENCES "SalesChannels",
-    "MarketplaceCommissionCategoryId" int NOT NULL REFERENCES "MarketplaceCommissionCategories");
+    "SalesChannelId" int NOT NULL, "MarketplaceCommissionCategoryId" int NOT NULL);
 
 -- The active Amazon ASINs; DaysSinceLastError counts whole days up (an error in the last 24 hours gives 1),
 -- TotalErrorRecs the errors of the last 24 hours.

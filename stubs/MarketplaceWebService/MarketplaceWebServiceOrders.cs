@@ -33,7 +33,7 @@ namespace MarketplaceWebServiceOrders
         public ListOrderItemsResponse ListOrderItems(ListOrderItemsRequest request) { return Invoke<ListOrderItemsResponse>(request); }
         public ListOrderItemsByNextTokenResponse ListOrderItemsByNextToken(ListOrderItemsByNextTokenRequest request) { return Invoke<ListOrderItemsByNextTokenResponse>(request); }
 
-        protected override Exception Error(string code, string message, string requestId, string timestamp)
+        protected override Exception Error(string code, string message, string requestId)
         {
             return new MarketplaceWebServiceOrdersException(message, code, requestId);
         }

@@ -31,7 +31,7 @@ namespace MarketplaceWebServiceProducts
         public GetMatchingProductForIdResponse GetMatchingProductForId(GetMatchingProductForIdRequest request) { return Invoke<GetMatchingProductForIdResponse>(request); }
         public GetProductCategoriesForASINResponse GetProductCategoriesForASIN(GetProductCategoriesForASINRequest request) { return Invoke<GetProductCategoriesForASINResponse>(request); }
 
-        protected override Exception Error(string code, string message, string requestId, string timestamp)
+        protected override Exception Error(string code, string message, string requestId)
         {
             return new MarketplaceWebServiceProductsException(message, code, requestId);
         }

@@ -8,10 +8,6 @@ using MarketplaceWebService.Model;
 
 namespace MarketplaceWebService
 {
-    public class MarketplaceWebServiceConfig : MwsConfig
-    {
-    }
-
     public class ResponseHeaderMetadata
     {
         public string Timestamp { get; set; }
@@ -19,19 +15,17 @@ namespace MarketplaceWebService
 
     public class MarketplaceWebServiceException : MwsException
     {
-        public MarketplaceWebServiceException(string message, string errorCode, string requestId, string timestamp) : base(message, errorCode, requestId)
+        public MarketplaceWebServiceException(string message, string errorCode, string requestId) : base(message, errorCode, requestId)
         {
-            ResponseHeaderMetadata = new ResponseHeaderMetadata { Timestamp = timestamp };
         }
 
         public ResponseHeaderMetadata ResponseHeaderMetadata { get; private set; }
     }
 
+    /// <remarks>Nothing in this project creates a Reports client: its callers only have to compile.</remarks>
     public class MarketplaceWebServiceClient : MwsClient
     {
-        public MarketplaceWebServiceClient(string applicationName, string applicationVersion, string accessKeyId, string secretAccessKey,
-                                           MarketplaceWebServiceConfig config)
-            : base(applicationName, applicationVersion, accessKeyId, secretAccessKey, config)
+        private MarketplaceWebServiceClient() : base(null, null, null, null, null)
         {
         }
 
@@ -47,9 +41,9 @@ namespace MarketplaceWebService
             return new GetReportResponse();
         }
 
-        protected override Exception Error(string code, string message, string requestId, string timestamp)
+        protected override Exception Error(string code, string message, string requestId)
         {
-            return new MarketplaceWebServiceException(message, code, requestId, timestamp);
+            return new MarketplaceWebServiceException(message, code, requestId);
         }
     }
 }

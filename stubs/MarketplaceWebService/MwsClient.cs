@@ -46,8 +46,8 @@ namespace MarketplaceWebService
             serviceUrl = config.ServiceURL;
         }
 
-        /// <summary>The library's exception for an error answer: its code, message, request id and time.</summary>
-        protected abstract Exception Error(string code, string message, string requestId, string timestamp);
+        /// <summary>The library's exception for an error answer: its code, message and request id.</summary>
+        protected abstract Exception Error(string code, string message, string requestId);
 
         protected T Invoke<T>(object request)
         {
@@ -115,8 +115,7 @@ namespace MarketplaceWebService
                 {
                     XElement answer = XElement.Parse(reader.ReadToEnd());
                     XElement error = answer.Element("Error");
-                    throw Error((string)error.Element("Code"), (string)error.Element("Message"),
-                                (string)answer.Element("RequestID"), ex.Response.Headers["x-mws-timestamp"]);
+                    throw Error((string)error.Element("Code"), (string)error.Element("Message"), (string)answer.Element("RequestID"));
                 }
             }
         }

@@ -2,6 +2,7 @@ namespace Calvino.IntegrationLibrary.NeweggMarketplace.OrderConfirmRequest
 {
     public enum NeweggAPIRequestOperationType
     {
+        [System.Xml.Serialization.XmlEnumAttribute("OrderConfirmationRequest")]
         OrderDownloadedConfirmation,
     }
 
