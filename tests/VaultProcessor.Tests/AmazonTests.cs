@@ -48,6 +48,22 @@ namespace VaultProcessor.Tests
         }
 
         [Fact]
+        public void GetOrdersFailsWhenAnOrderCannotBeSavedAndFetchesItAgainOnTheNextRun()
+        {
+            Sql("ALTER TABLE \"AmazonOrders\" ADD CONSTRAINT refused CHECK (\"AmazonOrderId\" <> '112-0000002-0000002')");
+            var worker = Worker("AmazonGetOrdersRenroTix");
+            worker.Process();
+            Assert.Equal("Failed", LastRun(worker).Result);
+
+            Sql("ALTER TABLE \"AmazonOrders\" DROP CONSTRAINT refused");
+            Worker("AmazonGetOrdersRenroTix").Process();
+            using (var db = new VaultDbContext())
+            {
+                Assert.Equal(3, db.AmazonOrders.Count());
+            }
+        }
+
+        [Fact]
         public void GetOrdersWithAWrongKeyFailsAndLogsAmazonsError()
         {
             Sql("UPDATE \"TaskParameters\" SET \"ParamValue\" = 'wrong' WHERE \"ParamName\" = 'SecretAccessKey'");

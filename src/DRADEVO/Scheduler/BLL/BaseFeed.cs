@@ -200,7 +200,7 @@ namespace VaultProcessor.Feeds.BLL
                                      {
                                         if (!UseLocalFiles)
                                         {
-                                            if (!(TaskLastRunFileDate < file.LastWriteTime))
+                                            if (TaskLastRunFileDate.HasValue && !(TaskLastRunFileDate < file.LastWriteTime))
                                             {
                                                 TaskStatus = VaultProcessor.BLL.FeedTaskStatus.FailedNoNewFile;
                                                 ReportStatus(0, "No new file exists.");

@@ -367,6 +367,7 @@ namespace VaultProcessor.WebServices.AmazonMarketplaceGetOrders
             {
                 AmazonFunctions.LogAmazonWebServiceError(General.SourceApplicationName, awsex);
                 Calvino.EnterpriseLibrary.Email.SendErrorEmail(awsex, General.SourceApplicationName, TaskDescription + " - FetchOrderItemss", "An error occurred while fetching Order Items for Amazon Order: " + amazonOrder.AmazonOrderId);
+                TaskStatus = FeedTaskStatus.CompletedWithErrors;
             }
             catch (Exception e)
             {
@@ -421,6 +422,7 @@ namespace VaultProcessor.WebServices.AmazonMarketplaceGetOrders
                         catch (Exception e)
                         {
                             GlobalMethods.SendEmail(e, TaskDescription + " - ProcessAmazonOrders", "An error occured while trying to save Amazon Order : " + outOrder.AmazonOrderId);
+                            TaskStatus = FeedTaskStatus.Failed;
                         }
                     }
                     #endregion
