@@ -134,7 +134,7 @@ namespace VaultProcessor.Feeds.BLL
                     recordLine.Commission = rec.commission;
                     recordLine.ShippingFee = rec.shippingFee;
                     recordLine.PerItemFee = rec.perItemFee;
-                    recordLine.TaxCost = rec.taxCost;
+                    recordLine.TaxCost = !String.IsNullOrEmpty(rec.taxCost) ? rec.taxCost : null;
                     recordLine.BillToCompany = rec.billToCompany;
                     recordLine.BillToPhone = rec.billToPhone;
                     recordLine.BillToFName = rec.billToFirstName;
@@ -510,7 +510,7 @@ namespace VaultProcessor.Feeds.BLL
                         Commission = a.Record[16].Trim(),
                         ShippingFee = a.Record[17].Trim(),
                         PerItemFee = a.Record[18].Trim(),
-                        TaxCost = a.Record[19].Trim(),
+                        TaxCost = !String.IsNullOrEmpty(a.Record[19].Trim()) ? a.Record[19].Trim() : null,
                         BillToCompany = a.Record[20].Trim(),
                         BillToPhone = a.Record[21].Trim(),
                         BillToFName = a.Record[22].Trim(),
