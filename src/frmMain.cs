@@ -154,9 +154,9 @@ namespace VaultProcessor
                 }
 
                 // trying to stop
-                String iniString;
+                String busyList;
                 if (TryingToStop
-                    && !AnyWorkerBusy(out iniString))
+                    && !AnyWorkerBusy(out busyList))
                 {
                     TryingToStop = false;
                 }
@@ -233,13 +233,13 @@ namespace VaultProcessor
         {
             try
             {
-                String iniString;
-                if (AnyWorkerBusy(out iniString))
+                String busyList;
+                if (AnyWorkerBusy(out busyList))
                 {
                     CloseReason closeType = e.CloseReason;
                     if (closeType == CloseReason.UserClosing)
                     {
-                        MessageBox.Show(iniString + "Cannot close while tasks are processing.  Stop threads first.");
+                        MessageBox.Show(busyList + "Cannot close while tasks are processing.  Stop threads first.");
                         e.Cancel = true;
                     }
                     else
@@ -259,9 +259,9 @@ namespace VaultProcessor
         private void LoadApplication()
         {
             TimeSpan tLastLoad = DateTime.Now - lastWorkerLoad;
-            String iniString;
+            String busyList;
             if (_workers.Count == 0
-                || (tLastLoad.TotalHours >= 24 && !AnyWorkerBusy(out iniString)))
+                || (tLastLoad.TotalHours >= 24 && !AnyWorkerBusy(out busyList)))
             {
                 TextToDisplay(txtMsgLog, "Loading tasks...");
                 _workers.Clear();

@@ -45,20 +45,20 @@ namespace VaultProcessor.BLL
 
         }
 
-        static void AddMapping(string query, Type concreteType)
+        static void AddMapping(string taskName, Type concreteType)
         {
-            _mapping.Add(query, concreteType);
+            _mapping.Add(taskName, concreteType);
         }
 
-        public static BaseWorker GetWorker(string desiredThing)
+        public static BaseWorker GetWorker(string taskName)
         {
            
-             if(_mapping.ContainsKey(desiredThing) == false)
+             if(_mapping.ContainsKey(taskName) == false)
              {
-                throw new ApplicationException("No mapping is defined for: " + desiredThing + " in the Worker Factory.  Task will not be performed.");
+                throw new ApplicationException("No mapping is defined for: " + taskName + " in the Worker Factory.  Task will not be performed.");
              }
             
-            return Activator.CreateInstance(_mapping[desiredThing]) as BaseWorker ;
+            return Activator.CreateInstance(_mapping[taskName]) as BaseWorker ;
         }
     }
     

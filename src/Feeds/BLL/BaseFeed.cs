@@ -148,7 +148,7 @@ namespace VaultProcessor.Feeds.BLL
 
         #region Private Methods
 
-         private bool FtpCredentialsExist
+         private bool FtpCredentialsMissing
         {
             get
             {

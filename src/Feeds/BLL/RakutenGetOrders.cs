@@ -50,7 +50,7 @@ namespace VaultProcessor.Feeds.BLL
         public override void ProcessFile()
         {
             var newTaskStatus = FeedTaskStatus.Unkown;
-            newTaskStatus = ProcessRakutenFile2();
+            newTaskStatus = ProcessRakutenCsvFile();
             if (newTaskStatus == FeedTaskStatus.Completed || newTaskStatus == FeedTaskStatus.CompletedWithErrors)
             {
                 //Success all orders processed; Delete file from server.
@@ -74,7 +74,7 @@ namespace VaultProcessor.Feeds.BLL
         #endregion
 
         #region Private Methods
-        private FeedTaskStatus ProcessRakutenFile2()
+        private FeedTaskStatus ProcessRakutenCsvFile()
         {
             var newTaskStatus = FeedTaskStatus.Unkown;
             var rakutenOrderRecords = new List<RakutenGetOrderRecord>();
@@ -84,8 +84,8 @@ namespace VaultProcessor.Feeds.BLL
             {
                 var desc = CsvRakutenOpenOrdersFile.FileDescription;
                 CsvContext cc = new CsvContext();
-                IEnumerable<CsvRakutenOpenOrdersFile> _FileRecords = cc.Read<CsvRakutenOpenOrdersFile>(FileCsvFullPath, desc);
-                TotalRecords = _FileRecords.Count();
+                IEnumerable<CsvRakutenOpenOrdersFile> fileRecords = cc.Read<CsvRakutenOpenOrdersFile>(FileCsvFullPath, desc);
+                TotalRecords = fileRecords.Count();
                 ReportStatus(0,String.Concat("Processing ", TotalRecords, " total orders from file ", FileToDownload));
 
                 lockForAutomatedOrderProcessing = false;
@@ -97,8 +97,8 @@ namespace VaultProcessor.Feeds.BLL
                         using (var adminRepo = new AdminRepository())
                         {
                             var paramSalesChannelId = Convert.ToInt32(salesChannelId);
-                            var paramSalesChannel = adminRepo.GetSalesChannels().Where(s => s.SalesChannelId == paramSalesChannelId).SingleOrDefault();
-                            if (paramSalesChannel != null)
+                            var salesChannel = adminRepo.GetSalesChannels().Where(s => s.SalesChannelId == paramSalesChannelId).SingleOrDefault();
+                            if (salesChannel != null)
                             {
                                 lockForAutomatedOrderProcessing = true;
                             }
@@ -112,7 +112,7 @@ namespace VaultProcessor.Feeds.BLL
                 }
                 
 
-                foreach (var rec in _FileRecords)
+                foreach (var rec in fileRecords)
                 {                    
                     var recordLine = new RakutenGetOrderRecord();
                     recordLine.MerchantShopperNumber = rec.sellerShopperNumber;

@@ -76,9 +76,9 @@ namespace VaultProcessor.WebServices.NeweggMarketplaceGetOrders
 
                 FetchOrders(fromDatePst, toDatePst);
             }
-            catch (Exception resx3)
+            catch (Exception ex)
             {
-                Email.SendErrorEmail(resx3, General.SourceApplicationName, TaskDescription + " - DoWork", "An error occurred while attempting to do work.");
+                Email.SendErrorEmail(ex, General.SourceApplicationName, TaskDescription + " - DoWork", "An error occurred while attempting to do work.");
                 faultOccured = true;
                 TaskStatus = FeedTaskStatus.Failed;
             }
