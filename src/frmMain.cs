@@ -298,7 +298,7 @@ namespace VaultProcessor
                                 newBgWorker.TaskType = objTask.Type;
                                 newBgWorker.TaskIsFtp = objTask.IsFtp;
                                 newBgWorker.TaskFrequency = (FrequencyType)Enum.Parse(typeof(FrequencyType), objTask.Frequency);
-                                newBgWorker.TaskMinutes = Convert.ToInt32(objTask.Minutes);
+                                newBgWorker.TaskMinutes = objTask.Minutes;
                                 newBgWorker.TaskLastRunFileDate = objTask.LastRunFileDate;
                                 if (objTask.VendorId.HasValue)
                                 {
@@ -318,7 +318,7 @@ namespace VaultProcessor
                         }
                         catch (Exception ex)
                         {
-                            TextToDisplay(txtMsgLog, ex.Message.ToString());
+                            TextToDisplay(txtMsgLog, ex.Message);
                             GlobalMethods.SendEmail(ex, "FormMain - LoadTasks",
                                                     "");
                         }

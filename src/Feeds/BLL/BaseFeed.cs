@@ -445,7 +445,7 @@ namespace VaultProcessor.Feeds.BLL
             catch (Exception exc)
             {
                 GlobalMethods.SendEmail(exc, TaskDescription + " - DownloadFileFromFtpServer", "Run started: " + RunStartTime);
-                msg = exc.Message.ToString();
+                msg = exc.Message;
                 status = FeedFileResult.Error;
             }
             return status;
@@ -505,7 +505,7 @@ namespace VaultProcessor.Feeds.BLL
             catch (Exception exc)
             {
                 GlobalMethods.SendEmail(exc, TaskDescription + " - DownloadFileFromFtpServer", "Run started: " + RunStartTime);
-                msg = exc.Message.ToString();
+                msg = exc.Message;
                 status = FeedFileResult.Error;
             }
             return status;

@@ -59,8 +59,7 @@ namespace VaultProcessor.Feeds.BLL
 				request.Method = "DELE";
 				request.Credentials = new NetworkCredential(FtpUserId, FtpPassword);
 
-				FtpWebResponse response = (FtpWebResponse)request.GetResponse();
-				string statusIndicator = response.StatusDescription;
+				request.GetResponse();
 			}
 			catch(Exception ex)
 			{

@@ -537,7 +537,6 @@ namespace VaultProcessor.Feeds.BLL
                         if (counter > 1)
                         {
                             //Skip first record
-                            var jsd = record.BillToCompany;
                             rakutenOrderRecords.Add(record);
                         }
 
@@ -840,8 +839,7 @@ namespace VaultProcessor.Feeds.BLL
                 FtpWebRequest request = (FtpWebRequest)FtpWebRequest.Create(ftpServerUri + FileToDownload);
                 request.Method = "DELE";
                 request.Credentials = new NetworkCredential(FtpUserId, FtpPassword);
-                FtpWebResponse response = (FtpWebResponse)request.GetResponse();
-                var status = response.StatusDescription;
+                request.GetResponse();
             }
             catch (Exception ex)
             {

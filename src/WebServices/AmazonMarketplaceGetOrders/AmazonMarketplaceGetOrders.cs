@@ -259,8 +259,7 @@ namespace VaultProcessor.WebServices.AmazonMarketplaceGetOrders
                         {
                             using (var repos = new VaultDataLayer.Models.AdminRepository())
                             {
-                                var paramSalesChannelId = Convert.ToInt32(salesChannelId);
-                                var salesChannel = repos.GetSalesChannels().Where(s => s.SalesChannelId == paramSalesChannelId).SingleOrDefault();
+                                var salesChannel = repos.GetSalesChannels().Where(s => s.SalesChannelId == salesChannelId).SingleOrDefault();
 
                                 if (salesChannel != null) { lockForAutomatedOrderProcessing = true; } //if the sales channel is in the list, they must be enabled.
                             }
@@ -371,8 +370,6 @@ namespace VaultProcessor.WebServices.AmazonMarketplaceGetOrders
             }
             catch (Exception e)
             {
-                string temp = e.ToString();
-
                 Calvino.EnterpriseLibrary.Email.SendErrorEmail(e, General.SourceApplicationName, TaskDescription + " - FetchOrderItems", "An error occurred while fetching Order Items for Amazon Order: " + amazonOrder.AmazonOrderId);
                 TaskStatus = FeedTaskStatus.CompletedWithErrors;
             }

@@ -56,7 +56,7 @@ namespace VaultProcessor.WebServices.AmazonMarketplaceReports
 
                 Calvino.IntegrationLibrary.AmazonMarketplace.AmazonFunctions.LogAmazonWebServiceError(ex.ErrorCode, ex.Message, ex.RequestId, dateAdded);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -96,7 +96,7 @@ namespace VaultProcessor.WebServices.AmazonMarketplaceReports
 
                 Calvino.IntegrationLibrary.AmazonMarketplace.AmazonFunctions.LogAmazonWebServiceError(ex.ErrorCode, ex.Message, ex.RequestId, dateAdded);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -141,7 +141,7 @@ namespace VaultProcessor.WebServices.AmazonMarketplaceReports
 
                 Calvino.IntegrationLibrary.AmazonMarketplace.AmazonFunctions.LogAmazonWebServiceError(ex.ErrorCode, ex.Message, ex.RequestId, dateAdded);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }

@@ -31,14 +31,14 @@ namespace VaultProcessor.WebServices.NeweggMarketplaceGetOrders
         private bool lockForAutomatedOrderProcessing { get; set; }
         private decimal estimatedEarningsMultiplier { get; set; }
 
-        private new const string PARAM_API_AUTHORIZATION_ID = "ApiAuthorizationId";
-        private new const string PARAM_SECRET_KEY = "SecretKey";
-        private new const string PARAM_SELLER_ID = "SellerId";
-        private new const string PARAM_SERVICE_URL = "ServiceUrl";
-        private new const string PARAM_CONFIRMATION_SERVICE_URL = "ConfirmationServiceUrl";
+        private const string PARAM_API_AUTHORIZATION_ID = "ApiAuthorizationId";
+        private const string PARAM_SECRET_KEY = "SecretKey";
+        private const string PARAM_SELLER_ID = "SellerId";
+        private const string PARAM_SERVICE_URL = "ServiceUrl";
+        private const string PARAM_CONFIRMATION_SERVICE_URL = "ConfirmationServiceUrl";
 
-        private new const string PARAM_SALESCHANNEL_ID = "SalesChannelId";
-        private new const string PARAM_ESTIMATED_EARNINGS_MULTIPLIER = "EstimatedEarningsMultiplier";
+        private const string PARAM_SALESCHANNEL_ID = "SalesChannelId";
+        private const string PARAM_ESTIMATED_EARNINGS_MULTIPLIER = "EstimatedEarningsMultiplier";
 
         #endregion
 
@@ -159,8 +159,7 @@ namespace VaultProcessor.WebServices.NeweggMarketplaceGetOrders
                     {
                         using (var admRepo = new AdminRepository())
                         {
-                            var paramSalesChannelId = Convert.ToInt32(salesChannelId);
-                            var salesChannel = admRepo.GetSalesChannels().Where(s => s.SalesChannelId == paramSalesChannelId).SingleOrDefault();
+                            var salesChannel = admRepo.GetSalesChannels().Where(s => s.SalesChannelId == salesChannelId).SingleOrDefault();
 
                             if (salesChannel != null)
                             {
@@ -240,7 +239,7 @@ namespace VaultProcessor.WebServices.NeweggMarketplaceGetOrders
                             existingOrder.OrderItemAmount = order.OrderItemAmount;
                             existingOrder.ShippingAmount = order.ShippingAmount;
                             existingOrder.DiscountAmount = order.DiscountAmount;
-                            existingOrder.OrderQty = Convert.ToInt32(order.OrderQty);
+                            existingOrder.OrderQty = order.OrderQty;
                             existingOrder.RefundAmount = order.RefundAmount;
                             existingOrder.OrderTotalAmount = order.OrderTotalAmount;
                             existingOrder.IsAutoVoid = order.IsAutoVoid.ToString();
@@ -262,9 +261,8 @@ namespace VaultProcessor.WebServices.NeweggMarketplaceGetOrders
                                             orderLineReferalFee = Convert.ToDecimal(referalFee / 100);
                                     }
                                 }
-                                catch (Exception referalFeex)
+                                catch (Exception)
                                 {
-                                    var referalMessage = referalFeex.Message;
                                 }
 
                                 NeweggOrderLine newOrderLine = new NeweggOrderLine();
@@ -276,8 +274,8 @@ namespace VaultProcessor.WebServices.NeweggMarketplaceGetOrders
                                 newOrderLine.MfgPartNo = orderItem.MfrPartNumber;
                                 newOrderLine.UpcCode = StringUtil.ToStringForDatabase(orderItem.UPCCode);
                                 newOrderLine.Description = StringUtil.ToStringForDatabase(orderItem.Description);
-                                newOrderLine.OrderedQty = Convert.ToInt32(orderItem.OrderedQty); ;
-                                newOrderLine.ShippedQty = Convert.ToInt32(orderItem.ShippedQty);
+                                newOrderLine.OrderedQty = orderItem.OrderedQty;
+                                newOrderLine.ShippedQty = orderItem.ShippedQty;
                                 newOrderLine.UnitPrice = orderItem.UnitPrice;
                                 newOrderLine.ExtendUnitPrice = orderItem.ExtendUnitPrice;
                                 newOrderLine.UnitShippingCharge = orderItem.UnitShippingCharge;
@@ -290,16 +288,16 @@ namespace VaultProcessor.WebServices.NeweggMarketplaceGetOrders
                                 decimal? lineEstEarnings = null;
                                 if (orderLineReferalFee != null)
                                 {
-                                    lineEstEarnings = orderItem.ExtendUnitPrice - (Convert.ToDecimal(orderItem.ExtendUnitPrice + orderItem.ExtendShippingCharge) * orderLineReferalFee.Value);
+                                    lineEstEarnings = orderItem.ExtendUnitPrice - (orderItem.ExtendUnitPrice + orderItem.ExtendShippingCharge) * orderLineReferalFee.Value;
                                 }
                                 else
                                     if (salesChannelId == 5)
                                     {
                                         //hard-coding 6% reduction since it was not specified in Classification system
-                                        lineEstEarnings = Convert.ToDecimal((orderItem.ExtendUnitPrice + orderItem.ExtendShippingCharge) * 0.94M);
+                                        lineEstEarnings = (orderItem.ExtendUnitPrice + orderItem.ExtendShippingCharge) * 0.94M;
                                     }
                                     else
-                                        lineEstEarnings = Convert.ToDecimal((orderItem.ExtendUnitPrice + orderItem.ExtendShippingCharge) * estimatedEarningsMultiplier);
+                                        lineEstEarnings = (orderItem.ExtendUnitPrice + orderItem.ExtendShippingCharge) * estimatedEarningsMultiplier;
 
                                 newOrderLine.EstimatedEarnings = lineEstEarnings.Value;
                                 newOrderLine.CreateDate = DateTime.Now;
@@ -477,11 +475,11 @@ namespace VaultProcessor.WebServices.NeweggMarketplaceGetOrders
                     retry = false;
                     break;
                 }
-                catch (WebException webEx)
+                catch (WebException)
                 {
                     throw;
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     throw;
                 }
