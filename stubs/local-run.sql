@@ -1,5 +1,5 @@
 -- Task rows and input rows for a local run against the stand-ins (marketplace_server.py on 127.0.0.1:8086 with
--- marketplace-data.json, vsftpd on 127.0.0.1:2121): one task a job, J8-J14, run every minute or so,
+-- marketplace-data.json, vsftpd on 127.0.0.1:2121): one task for each mapped worker, run every minute or so,
 -- and a task that no worker is mapped to.
 INSERT INTO "IntegrationEntities" ("EntityId", "VendorId") VALUES (1, NULL);
 
