@@ -443,25 +443,25 @@ namespace VaultProcessor
             string userName = txtTestEmailCredUserName.Text.Trim();
             string password = txtTestEmailCredUserPassword.Text.Trim();
 
-            MailMessage objEmail = new MailMessage(fromEmail, myEmail, "Test Email - VaultGateway Server",
-                                                   "Test Email from Vault Processr/VaultGateway Server");
-
-
-            var client = new SmtpClient();
-            if (!String.IsNullOrEmpty(emailServer))
-            {
-                client.Host = emailServer;
-            }
-            if (!String.IsNullOrEmpty(userName)
-                && !String.IsNullOrEmpty(password))
-            {
-                client.Credentials = new System.Net.NetworkCredential(userName, password);
-            }
-
             try
             {
-                client.Send(objEmail);
-                lblResponse.Text = "No errors";
+                using (MailMessage objEmail = new MailMessage(fromEmail, myEmail, "Test Email - VaultGateway Server",
+                                                              "Test Email from Vault Processr/VaultGateway Server"))
+                using (var client = new SmtpClient())
+                {
+                    if (!String.IsNullOrEmpty(emailServer))
+                    {
+                        client.Host = emailServer;
+                    }
+                    if (!String.IsNullOrEmpty(userName)
+                        && !String.IsNullOrEmpty(password))
+                    {
+                        client.Credentials = new System.Net.NetworkCredential(userName, password);
+                    }
+
+                    client.Send(objEmail);
+                    lblResponse.Text = "No errors";
+                }
             }
             catch (Exception exception)
             {

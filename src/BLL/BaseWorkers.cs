@@ -94,6 +94,7 @@ namespace VaultProcessor.BLL
                         select t;
 
             VaultDbModel.Task PTask = query.FirstOrDefault();
+            ctx.Dispose();
             if(PTask == null)
             {
                 ReportStatus(0, "Task is inactive " + this.TaskName); 
@@ -244,7 +245,7 @@ namespace VaultProcessor.BLL
 
             if(TaskFrequency == FrequencyType.Daily & dailyRunComplete)
             {
-                if(this.lastStartTime.Hour > DateTime.Now.Hour)
+                if(this.lastStartTime.Date < DateTime.Now.Date)
                 {
                     ReportStatus(0, "Daily Task last start time (" + lastStartTime.Hour.ToString() + ") earlier than now. Reset DailyRunComplete flag");
                     this.dailyRunComplete = false;
@@ -263,7 +264,7 @@ namespace VaultProcessor.BLL
                 if(RetryTask && RetryAttempts < 6)
                 {
                     elapsed = DateTime.Now - lastEndTime;
-                    if(elapsed.Minutes >= 20)
+                    if(elapsed.TotalMinutes >= 20)
                     {
                         ReportStatus(0,"Daily Run Complete = FALSE.  Retry Attempt: " + RetryAttempts.ToString());
                         return true;
@@ -292,7 +293,7 @@ namespace VaultProcessor.BLL
                 if (RetryTask && RetryAttempts < 6)
                 {
                     elapsed = DateTime.Now - lastEndTime;
-                    if (elapsed.Minutes >= 20)
+                    if (elapsed.TotalMinutes >= 20)
                     {
                         ReportStatus(0, "Interval Run Complete = FALSE.  Retry Attempt: " + RetryAttempts.ToString());
                         return true;

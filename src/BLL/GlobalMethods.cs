@@ -100,6 +100,8 @@ namespace VaultProcessor.BLL
                
                 smtp.Send(mail);   
 
+                smtp.Dispose();
+                mail.Dispose();
                 smtp = null;
                 mail = null;
 
@@ -143,6 +145,8 @@ namespace VaultProcessor.BLL
 
                 smtp.Send(mail);
 
+                smtp.Dispose();
+                mail.Dispose();
                 mail = null;
 
             }
@@ -166,7 +170,7 @@ namespace VaultProcessor.BLL
         public static string ReturnFileExtension(string paramFileName)
         {
             string fileExtension = string.Empty;
-            int pos = paramFileName.IndexOf(".");
+            int pos = paramFileName.LastIndexOf(".");
             if (pos != -1)
             {
                 fileExtension = paramFileName.Substring(pos);

@@ -138,6 +138,10 @@ namespace VaultProcessor.Tests
             Get<TextBox>("txtEmailServer").Text = "no-such-mailhost.invalid";
             Click("btnSendEmail_Click");
             Assert.StartsWith("Errors: ", Get<Label>("lblResponse").Text);
+
+            Get<TextBox>("txtTestEmailTo").Text = "";
+            Click("btnSendEmail_Click");
+            Assert.StartsWith("Errors: ", Get<Label>("lblResponse").Text);
         }
     }
 }

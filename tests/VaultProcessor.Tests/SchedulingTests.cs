@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using VaultDbModel;
 using VaultProcessor.BLL;
 using Xunit;
@@ -9,6 +10,11 @@ namespace VaultProcessor.Tests
 {
     public class SchedulingTests : Harness
     {
+        private static void Set(BaseWorker worker, string field, object value)
+        {
+            typeof(BaseWorker).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(worker, value);
+        }
+
         [Fact]
         public void DueTaskRunsAndItsRunIsWrittenForTheNextLoad()
         {
@@ -37,6 +43,10 @@ namespace VaultProcessor.Tests
             var statuses = Worker("NeweggGetOrderStatusesServiceRenroTix");
             statuses.Process();
             Assert.Contains("Mark run complete.", LastRun(statuses).LogDetails);
+            Set(statuses, "lastStartTime", DateTime.Today.AddDays(-1));
+            statuses.TaskMinutes = 0;
+            statuses.TaskLastRunFileDate = DateTime.Now.AddDays(-1);
+            Assert.True(statuses.TimeToRunAgain());
 
             File.Copy(Root + "stubs/rakuten-orders.txt", FtpFolder + "RakutenOrders.txt");
             var rakuten = Worker("RakutenGetOrdersRenroTix");
@@ -44,6 +54,11 @@ namespace VaultProcessor.Tests
             rakuten.Process();
             Assert.Contains("Retry Task.", LastRun(rakuten).LogDetails);
             Assert.Equal((true, 1), (rakuten.RetryTask, rakuten.RetryAttempts));
+            Set(rakuten, "lastEndTime", DateTime.Now.AddMinutes(-65));
+            Assert.True(rakuten.TimeToRunAgain());
+            rakuten.TaskFrequency = FrequencyType.Interval;
+            Assert.True(rakuten.TimeToRunAgain());
+            rakuten.TaskFrequency = FrequencyType.Daily;
 
             rakuten.RetryAttempts = 6;
             rakuten.Process();
