@@ -133,6 +133,18 @@ namespace VaultProcessor.Tests
         }
 
         [Fact]
+        public void GetProductBindingsMailsAnAsinWhoseBindingsCannotBeReadAndGoesOn()
+        {
+            Sql("REVOKE SELECT ON \"MarketplaceSkuBindingXrefs\" FROM vault");
+            var worker = Worker("AmazonGetProductBindingRenroTix");
+            worker.Process();
+
+            Assert.Equal("CompletedWithErrors", LastRun(worker).Result);
+            Assert.Contains("An error occurred while attempting to GetActiveMarketplaceSkuBindingXref for B000000002", Mails());
+            Assert.DoesNotContain("An error occurred while attempting to process MarketplaceProductBindings", Mails());
+        }
+
+        [Fact]
         public void GetProductBindingsInactivatesAnAsinFailingFourTimesADay()
         {
             Sql("INSERT INTO \"MarketplaceSkuBindingErrors\" (\"MarketplaceId\", \"MarketplaceSku\", \"Error\", \"CreateDate\")"

@@ -50,6 +50,17 @@ namespace VaultProcessor.Tests
         }
 
         [Fact]
+        public void GetOrdersCompletesWithErrorsWhenAReferralFeeCannotBeRead()
+        {
+            Sql("ALTER TABLE \"MarketplaceCommissionCategories\" RENAME COLUMN \"ReferralFee\" TO \"Fee\"");
+            var worker = Worker("NeweggGetOrdersServiceRenroTix");
+            worker.Process();
+
+            Assert.Equal("CompletedWithErrors", LastRun(worker).Result);
+            Assert.Contains("An error occured while trying to find the referral fee of", Mails());
+        }
+
+        [Fact]
         public void GetOrdersWithAWrongKeyFailsAndMailsTheError()
         {
             Sql("UPDATE \"TaskParameters\" SET \"ParamValue\" = 'wrong' WHERE \"TaskId\" = 4 AND \"ParamName\" = 'SecretKey'");

@@ -76,7 +76,7 @@ namespace VaultProcessor.WebServices.AmazonMarketplaceGetOrders
                 if (startDateTime.ToString("tt") == "PM" && endDateTime.ToString("tt") == "AM")
                 {
                     ReportStatus(0, "Performing full day check");
-                    endDateTime.AddDays(-1);
+                    endDateTime = endDateTime.AddDays(-1);
                 }
             }
             catch (Exception e)

@@ -162,6 +162,7 @@ namespace VaultProcessor.WebServices.AmazonMarketplaceGetProductBindings
                                 {
                                     //Quota exceeded - sleep for 5 minutes
                                     System.Threading.Thread.Sleep(300000);
+                                    errorOccured = true;
                                 }
                                 else
                                 {
@@ -357,6 +358,7 @@ namespace VaultProcessor.WebServices.AmazonMarketplaceGetProductBindings
                                 catch (Exception exc)
                                 {
                                     GlobalMethods.SendEmail(exc, this.TaskDescription + " - ProcessAmazonProductBindings", "An error occurred while attempting to save binding error.<br />Error: " + exc.Message);
+                                    errorOccured = true;
                                 }
 
                                 continue;
@@ -458,6 +460,7 @@ namespace VaultProcessor.WebServices.AmazonMarketplaceGetProductBindings
                                         GlobalMethods.SendEmail(exc, this.TaskDescription + " - ProcessAmazonProductBindings", "An error occurred while attempting to GetActiveMarketplaceSkuBindingXref for " + asin + ".<br />Error: " + exc.Message);
                                         errorOccured = true;
                                         exc.ToString();
+                                        continue;
                                     }
                                 }
                                 bool hasExistingActiveMatch = false;

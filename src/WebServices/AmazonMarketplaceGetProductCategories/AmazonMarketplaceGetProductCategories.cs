@@ -111,6 +111,7 @@ namespace VaultProcessor.WebServices.AmazonMarketplaceGetProductCategories
                     {
                         //Quota exceeded - sleep for 5 minutes
                         System.Threading.Thread.Sleep(300000);
+                        errorOccured = true;
                     }
                     else
                     {

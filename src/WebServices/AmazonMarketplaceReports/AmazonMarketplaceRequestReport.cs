@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using VaultProcessor.BLL;
 
 namespace VaultProcessor.WebServices.AmazonMarketplaceReports
 {
@@ -56,9 +57,9 @@ namespace VaultProcessor.WebServices.AmazonMarketplaceReports
 
                 Calvino.IntegrationLibrary.AmazonMarketplace.AmazonFunctions.LogAmazonWebServiceError(ex.ErrorCode, ex.Message, ex.RequestId, dateAdded);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                GlobalMethods.SendEmail(ex, "AmazonMarketplaceRequestReport - RequestReport");
             }
 
             return result;
@@ -96,9 +97,9 @@ namespace VaultProcessor.WebServices.AmazonMarketplaceReports
 
                 Calvino.IntegrationLibrary.AmazonMarketplace.AmazonFunctions.LogAmazonWebServiceError(ex.ErrorCode, ex.Message, ex.RequestId, dateAdded);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                GlobalMethods.SendEmail(ex, "AmazonMarketplaceRequestReport - GetReportId");
             }
 
             return reportId;
@@ -141,12 +142,16 @@ namespace VaultProcessor.WebServices.AmazonMarketplaceReports
 
                 Calvino.IntegrationLibrary.AmazonMarketplace.AmazonFunctions.LogAmazonWebServiceError(ex.ErrorCode, ex.Message, ex.RequestId, dateAdded);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                GlobalMethods.SendEmail(ex, "AmazonMarketplaceRequestReport - GetReportXml");
             }
             finally
             {
+                if (request != null && request.Report != null)
+                {
+                    request.Report.Dispose();
+                }
                 request = null;
             }
 

@@ -261,8 +261,12 @@ namespace VaultProcessor.WebServices.NeweggMarketplaceGetOrders
                                             orderLineReferalFee = Convert.ToDecimal(referalFee / 100);
                                     }
                                 }
-                                catch (Exception)
+                                catch (Exception ex)
                                 {
+                                    Email.SendErrorEmail(ex, General.SourceApplicationName,
+                                                             "NeweggMarketplaceGetOrders.ProcessNewEggOrders",
+                                                             String.Format("An error occured while trying to find the referral fee of {0} on Newegg Order {1}", orderItem.MfrPartNumber, order.OrderNumber));
+                                    TaskStatus = FeedTaskStatus.CompletedWithErrors;
                                 }
 
                                 NeweggOrderLine newOrderLine = new NeweggOrderLine();
