@@ -87,13 +87,38 @@ namespace VaultProcessor.Tests
         }
 
         [Fact]
-        public void GetOrdersWithAWrongFtpPasswordMailsTheError()
+        public void GetOrdersReadsAnFtpFileListedWithItsYear()
+        {
+            PutOrderFile(FtpFolder + "RakutenOrders.txt");
+            File.SetLastWriteTime(FtpFolder + "RakutenOrders.txt", new DateTime(2025, 1, 5));
+            Worker("RakutenGetOrdersRenroTix").Process();
+
+            Assert.Equal(new[] { "700000001:2:102.43", "700000002:1:29.00" }, SavedOrders());
+        }
+
+        [Fact]
+        public void GetOrdersCompletesWithErrorsWhenTheSalesChannelCannotBeRead()
+        {
+            PutOrderFile(FtpFolder + "RakutenOrders.txt");
+            Sql("ALTER TABLE \"SalesChannels\" RENAME TO \"OldSalesChannels\"");
+            var worker = Worker("RakutenGetOrdersRenroTix");
+            worker.Process();
+
+            Assert.Equal("CompletedWithErrors", LastRun(worker).Result);
+            Assert.Contains("An error occured while trying to get SalesChannel 4", Mails());
+        }
+
+        [Fact]
+        public void GetOrdersWithAWrongFtpPasswordFailsAndMailsTheError()
         {
             PutOrderFile(FtpFolder + "RakutenOrders.txt");
             Sql("UPDATE \"TaskParameters\" SET \"ParamValue\" = 'wrong' WHERE \"ParamName\" = 'FtpPassword'");
-            Worker("RakutenGetOrdersRenroTix").Process();
+            var worker = Worker("RakutenGetOrdersRenroTix");
+            worker.Process();
 
+            Assert.Equal("Failed", LastRun(worker).Result);
             Assert.Contains("An error occured while trying to get files from FTP Server", Mails());
+            Assert.Contains("(530)", Mails());
             Assert.Empty(SavedOrders());
             Assert.Single(Directory.GetFiles(FtpFolder));
         }

@@ -178,7 +178,7 @@ namespace VaultProcessor.Feeds.BLL
 
                     strPath = LocalFilePath;
 
-                    if (strPath.Substring(0, 1) != "\\")
+                    if (strPath.Substring(strPath.Length - 1, 1) != "\\")
                         strPath = strPath + "\\";
 
                     var folder = new DirectoryInfo(strPath);
@@ -407,6 +407,7 @@ namespace VaultProcessor.Feeds.BLL
                 var response = (FtpWebResponse)request.GetResponse();
                 
                 var contentDate = response.LastModified;
+                response.Close();
                 request = null;
                 response = null;
 
@@ -417,20 +418,21 @@ namespace VaultProcessor.Feeds.BLL
                     request.Method = WebRequestMethods.Ftp.DownloadFile;
                     request.Credentials = new NetworkCredential(FtpUserId, FtpPassword);
                     response = (FtpWebResponse)request.GetResponse();
-                    Stream responseStream = response.GetResponseStream();
-
-                    FileStream fileStream = new FileStream(LocalFilePath + FileToDownload, FileMode.Create);
-                    int bufferSize = 2048;
-                    byte[] byteBuffer = new byte[bufferSize];
-                    int bytesRead = responseStream.Read(byteBuffer, 0, bufferSize);
-                    while (bytesRead > 0)
+                    using (Stream responseStream = response.GetResponseStream())
+                    using (FileStream fileStream = new FileStream(LocalFilePath + FileToDownload, FileMode.Create))
                     {
-                        fileStream.Write(byteBuffer, 0, bytesRead);
-                        bytesRead = responseStream.Read(byteBuffer, 0, bufferSize);
-                    }
+                        int bufferSize = 2048;
+                        byte[] byteBuffer = new byte[bufferSize];
+                        int bytesRead = responseStream.Read(byteBuffer, 0, bufferSize);
+                        while (bytesRead > 0)
+                        {
+                            fileStream.Write(byteBuffer, 0, bytesRead);
+                            bytesRead = responseStream.Read(byteBuffer, 0, bufferSize);
+                        }
 
-                    responseStream.Close();
-                    fileStream.Close();
+                        responseStream.Close();
+                        fileStream.Close();
+                    }
                     request = null;
                     response = null;
                     TaskLastRunFileDate = contentDate;
@@ -466,6 +468,7 @@ namespace VaultProcessor.Feeds.BLL
                 var response = (FtpWebResponse)request.GetResponse();
 
                 var contentDate = response.LastModified;
+                response.Close();
 
                 if (!TaskLastRunFileDate.HasValue || TaskLastRunFileDate < contentDate)
                 {
@@ -477,20 +480,21 @@ namespace VaultProcessor.Feeds.BLL
                     request.UsePassive = false;
                     request.KeepAlive = true;
                     response = (FtpWebResponse)request.GetResponse();
-                    Stream responseStream = response.GetResponseStream();
-
-                    FileStream fileStream = new FileStream(LocalFilePath + FileToDownload, FileMode.Create);
-                    int bufferSize = 2048;
-                    byte[] byteBuffer = new byte[bufferSize];
-                    int bytesRead = responseStream.Read(byteBuffer, 0, bufferSize);
-                    while (bytesRead > 0)
+                    using (Stream responseStream = response.GetResponseStream())
+                    using (FileStream fileStream = new FileStream(LocalFilePath + FileToDownload, FileMode.Create))
                     {
-                        fileStream.Write(byteBuffer, 0, bytesRead);
-                        bytesRead = responseStream.Read(byteBuffer, 0, bufferSize);
-                    }
+                        int bufferSize = 2048;
+                        byte[] byteBuffer = new byte[bufferSize];
+                        int bytesRead = responseStream.Read(byteBuffer, 0, bufferSize);
+                        while (bytesRead > 0)
+                        {
+                            fileStream.Write(byteBuffer, 0, bytesRead);
+                            bytesRead = responseStream.Read(byteBuffer, 0, bufferSize);
+                        }
 
-                    responseStream.Close();
-                    fileStream.Close();
+                        responseStream.Close();
+                        fileStream.Close();
+                    }
                     request = null;
                     response = null;
                     TaskLastRunFileDate = contentDate;

@@ -133,7 +133,7 @@ namespace VaultProcessor.Feeds.BLL
 								var fileDateDay = match.Groups["day"].ToString();
 								var filename = match.Groups["filename"].ToString();
 
-								var dateValue = Convert.ToDateTime(fileDateMonth + "/" + fileDateDay + "/" + DateTime.Now.Year + " " + fileDateTime);
+								var dateValue = Convert.ToDateTime(fileDateMonth + "/" + fileDateDay + "/" + (fileDateTime.Contains(":") ? DateTime.Now.Year + " " + fileDateTime : fileDateTime));
 								this.FileToDownload = filename;
 
 								if(FileIsReadyToBeProcessed())
@@ -145,9 +145,10 @@ namespace VaultProcessor.Feeds.BLL
 					}
 				}
 			}
-			catch(Exception)
+			catch(Exception ex)
 			{
-				Calvino.EnterpriseLibrary.Email.SendErrorEmail("VaultProcessor", "NewEggGetOrders.GetFiles", "An error occured while trying to get files from FTP Server");
+				Calvino.EnterpriseLibrary.Email.SendErrorEmail(ex, "VaultProcessor", "NewEggGetOrders.GetFiles", "An error occured while trying to get files from FTP Server");
+				this.TaskStatus = FeedTaskStatus.Failed;
 			}
 		}
 		#endregion
@@ -168,8 +169,9 @@ namespace VaultProcessor.Feeds.BLL
 					}
 				}
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				Calvino.EnterpriseLibrary.Email.SendErrorEmail(ex, "VaultProcessor", "NewEggGetOrders.PopulateNewEggProperties", "An error occured while trying to get SalesChannel " + salesChannelId);
 			}
 		}
 	}

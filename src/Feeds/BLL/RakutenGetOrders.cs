@@ -104,9 +104,10 @@ namespace VaultProcessor.Feeds.BLL
                             }
                         }
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-
+                        Email.SendErrorEmail(ex, "VaultProcessor", "RakutenGetOrders.ProcessRakutenFile", "An error occured while trying to get SalesChannel " + salesChannelId);
+                        hasRecordErrors = true;
                     }
 
                 }
@@ -913,7 +914,7 @@ namespace VaultProcessor.Feeds.BLL
                                     if (fileName.Contains(".txt"))
                                     {
                                         //include this file record
-                                        var fileDate = Convert.ToDateTime(month + "/" + day + "/" + DateTime.Now.Year + " " + timeYear);
+                                        var fileDate = Convert.ToDateTime(month + "/" + day + "/" + (timeYear.Contains(":") ? DateTime.Now.Year + " " + timeYear : timeYear));
                                         var rakutenFile = new RakutenFile() { FileName = fileName, FileDate = fileDate };
                                         files.Add(rakutenFile);
                                     }
@@ -948,9 +949,10 @@ namespace VaultProcessor.Feeds.BLL
                     }
 
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    Email.SendErrorEmail("VaultProcessor", "RakutenGetOrders.CheckForFiles", "An error occured while trying to get files from FTP Server");
+                    Email.SendErrorEmail(ex, "VaultProcessor", "RakutenGetOrders.CheckForFiles", "An error occured while trying to get files from FTP Server");
+                    TaskStatus = FeedTaskStatus.Failed;
                 }
             }
         }
